@@ -1,4 +1,4 @@
-using OpenGLHelper;
+using static Arkanoid.OpenGLHelper;
 using System;
 using System.Windows.Forms;
 using System.Collections;

@@ -210,17 +210,17 @@ namespace Arkanoid
 		{
 			// Create a delegate instance referencing the label update method
 			MethodInvoker updatedelegate=new MethodInvoker(this.Update_lblConnecting);
-			Arkanoid.HighscoreWS.HallOfFameEntry[] hallOfFame;
+			global::Arkanoid.HighscoreWS.HallOfFameEntry[] hallOfFame;
 			try
 			{
 				//Instantiate WebService Proxy
-				Arkanoid.HighscoreWS.HighscoreWS HScoreService=new Arkanoid.HighscoreWS.HighscoreWS();
+				global::Arkanoid.HighscoreWS.HighscoreWS HScoreService=new global::Arkanoid.HighscoreWS.HighscoreWS();
 				HScoreService.Timeout = Globals.Config.WebServiceTimeout; //timeout in ms
 				//Query for hall of fame data
-				if (HScoreService.GetHallOfFame("EvraRel.Arkanoid.Client.Cydavel",out hallOfFame)==Arkanoid.HighscoreWS.ReturnCode.OK)
+				if (HScoreService.GetHallOfFame("EvraRel.Arkanoid.Client.Cydavel",out hallOfFame)==global::Arkanoid.HighscoreWS.ReturnCode.OK)
 				{
 					byte index = 0; //rank of the current entry
-					foreach(Arkanoid.HighscoreWS.HallOfFameEntry entry in hallOfFame)
+					foreach(global::Arkanoid.HighscoreWS.HallOfFameEntry entry in hallOfFame)
 					{
 						index++;
 						// Ranks are 1-based with a trailing dot, e.g. "1.". Score must convert to

@@ -318,7 +318,7 @@ namespace Arkanoid
 			
 				string campaignName = cbCampaigns.SelectedItem.ToString();
 
-				HighscoreWS.HighscoreWS highscoreWS = new Arkanoid.HighscoreWS.HighscoreWS();
+				HighscoreWS.HighscoreWS highscoreWS = new global::Arkanoid.HighscoreWS.HighscoreWS();
 				highscoreWS.Timeout = Globals.Config.WebServiceTimeout;
 			
 				HighscoreWS.HighscoreEntry[] hsEntries;

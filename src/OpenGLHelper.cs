@@ -19,7 +19,7 @@ namespace Arkanoid
             {
                 return -1;
             } // if
-            Bitmap bitmap = (Bitmap) Image.FromFile(path);
+            Bitmap bitmap = (Bitmap) Image.FromStream(new MemoryStream(File.ReadAllBytes(path)));
 
             double CurrentTexSize = bitmap.Width * bitmap.Height;
             double MaxTexSize = Globals.Config.MaxTexSize * Globals.Config.MaxTexSize;

@@ -24,7 +24,7 @@ namespace Arkanoid
             // whose names differ only in case would throw on Add.
             string[] textureFiles = Directory.GetFiles(Globals.ParticlesBasePath, "*.bmp");
             foreach (string file in textureFiles)
-                Images.Add(Path.GetFileNameWithoutExtension(file).ToLower(), Image.FromFile(file));
+                Images.Add(Path.GetFileNameWithoutExtension(file).ToLower(), Image.FromStream(new MemoryStream(File.ReadAllBytes(file))));
         }
 
         public int GetOpenGLIndexForParticleTexture(string name)

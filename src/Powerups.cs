@@ -148,7 +148,7 @@ namespace Arkanoid
 			OpenGLHelper.Font3D.DrawString(630, 276, 101, Color.Red, "Wind", 20);
 
 			Gl.glMaterialfv(Gl.GL_FRONT_AND_BACK, Gl.GL_EMISSION, new float[] {0,0,0,0}); 
-			OpenGLHelper.DrawAxisAlignedTexturedRectangle(new int[] {619, 159, 101}, new int[] {22, 102}, new float[]{0,0,1}, -1, Color.Black);
+			OpenGLHelper.DrawAxisAlignedTexturedRectangle(new int[] {619, 159, 101}, new int[] {22, 102, 0}, new float[]{0,0,1}, -1, Color.Black);
 			// Draws up to 10 segments of 10 power each; e.g. power 46 rounds to 5 segments.
 			for(int i=0; i<10; ++i)
 			{
@@ -163,7 +163,7 @@ namespace Arkanoid
 				// Integer division gives 1 for any channel equal to 255 and 0 when the channel is
 				// 0.
 				Gl.glMaterialfv(Gl.GL_FRONT_AND_BACK, Gl.GL_EMISSION, new float[] {col.R==0? 0:255/col.R, col.G==0? 0:255/col.G, col.B==0? 0:255/col.B,0});
-				OpenGLHelper.DrawAxisAlignedTexturedRectangle(new int[] {620, 160+(10*i), 101}, new int[] {20, 10}, new float[]{0,0,1}, -1, col);
+				OpenGLHelper.DrawAxisAlignedTexturedRectangle(new int[] {620, 160+(10*i), 101}, new int[] {20, 10, 0}, new float[]{0,0,1}, -1, col);
 			}
 
 

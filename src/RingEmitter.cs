@@ -91,7 +91,8 @@ namespace Arkanoid
 		{
 			for( int i = 0; i < particleList.Count; i++ )
 			{
-				((RingParticle) particleList[i]).Position.y = SystemPosition.y;
+				RingParticle p = (RingParticle) particleList[i];
+				p.Position = new Vector3( p.Position.x, SystemPosition.y, p.Position.z );
 			}
 		}
 
@@ -103,7 +104,8 @@ namespace Arkanoid
 				// in that frame.
 				if( ((RingParticle) particleList[i]).Position.y > SystemPosition.y + Height )
 				{
-					((RingParticle) particleList[i]).Position.y = SystemPosition.y;
+					RingParticle p = (RingParticle) particleList[i];
+					p.Position = new Vector3( p.Position.x, SystemPosition.y, p.Position.z );
 				}
 				else
 				{

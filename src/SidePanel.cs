@@ -31,7 +31,7 @@ namespace Arkanoid
             Tao.OpenGl.Gl.glMaterialfv(Tao.OpenGl.Gl.GL_FRONT_AND_BACK, Tao.OpenGl.Gl.GL_SPECULAR, new float[] { 0.4f, 0.4f, 0.4f, 0.0f });
 
             // With lighting on, the texture is scaled by 10 instead of 1.
-            float TextureScale=1;
+            int TextureScale=1;
             if (Globals.Config.OpenGLLightingEnabled)
                 TextureScale = 10;
             OpenGLHelper.DrawTexturedRectangle(lowerleft, size, new float[] { 0,0,-1f }, skin[Skin.SkinSide.SidePanel], Color.Transparent, TextureScale, false);

@@ -16,8 +16,8 @@ namespace Arkanoid
 		{
 			foreach(string path in Directory.GetDirectories(Globals.SkinBasePath))
 			{
-				// Keeps only the part after the base path, e.g. a folder name.
-				skinnames.Add(path.Remove(0, Globals.SkinBasePath.Length));
+				// Keeps only the folder name.
+				skinnames.Add(Path.GetFileName(path));
 			}
 		}
 

@@ -20,7 +20,7 @@ namespace Arkanoid
 		{
 			string[] files = Directory.GetFiles(Globals.TexBasePath, "*.jpg");
 			foreach(string f in files)
-				Images.Add(Path.GetFileNameWithoutExtension(f).ToLower(), Image.FromFile(f));
+				Images.Add(Path.GetFileNameWithoutExtension(f).ToLower(), Image.FromStream(new MemoryStream(File.ReadAllBytes(f))));
 		}
 
 		public Image this[string name]
