@@ -1,7 +1,4 @@
-using System;
 using System.IO;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -12,29 +9,36 @@ namespace Arkanoid.Tests
         [Fact]
         public void MainOpensTheMainWindowWithItsMenus()
         {
-            string log = Path.Combine(Application.StartupPath, "log.txt");
-            File.Delete(log);
+            Form window = GameProgram.Start();
             string[] menus = null;
-            Thread main = new Thread(delegate ()
-            {
-                typeof(global::Arkanoid.Arkanoid).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-            });
-            main.SetApartmentState(ApartmentState.STA);
-            main.Start();
-            for (int i = 0; i < 300 && (Globals.MainWindowInstance == null || !Globals.MainWindowInstance.Visible) && main.IsAlive; i++)
-                Thread.Sleep(100);
-            Form window = Globals.MainWindowInstance;
-            Assert.True(main.IsAlive, File.Exists(log) ? File.ReadAllText(log) : "Main ended");
-            window.Invoke((MethodInvoker)delegate
+            GameProgram.OnUi(delegate
             {
                 menus = new string[window.Menu.MenuItems.Count];
                 for (int i = 0; i < menus.Length; i++)
                     menus[i] = window.Menu.MenuItems[i].Text;
-                window.Close();
             });
-            Assert.True(main.Join(20000));
+            Assert.True(GameProgram.Stop());
             Assert.Equal(new[] { "Game", "Settings", "Editor", "?" }, menus);
-            Assert.False(File.Exists(log));
+            Assert.False(File.Exists(GameProgram.LogFile));
+        }
+
+        [Fact]
+        public void AboutShowsNameVersionAndBuild()
+        {
+            GameProgram.Start();
+            GameProgram.ClickMenu("?", "About");
+            About about = GameProgram.WaitForForm<About>();
+            string text = "";
+            GameProgram.OnUi(delegate
+            {
+                foreach (Control control in about.Controls)
+                    text += control.Text + "\n";
+                about.Close();
+            });
+            Assert.Contains(Globals.ApplicationName, text);
+            Assert.Contains(Globals.ApplicationVersion, text);
+            Assert.Contains(Globals.ApplicationBuildNumber, text);
+            Assert.True(GameProgram.Stop());
         }
     }
 }
