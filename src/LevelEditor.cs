@@ -937,7 +937,6 @@ namespace Arkanoid
 
 			//Combobox MUSIc FILLEN
 			this.comboBoxMusic.Items.Add("Random");
-			this.comboBoxMusic.SelectedIndex=0;
 			foreach (string s in Globals.Music.musicnames)
 			{
 				// Only the bare file name is listed, so Musicname holds names without extension.
@@ -957,7 +956,7 @@ namespace Arkanoid
 			}
 			//und in comboBoxSpecialPowerup
 			this.comboBoxBlockPowerup.Items.AddRange(Powerups.PowerupNames);
-			this.comboBoxBlockPowerup.SelectedIndex = 0;
+			this.comboBoxBlockPowerup.SelectedIndex = this.level[this.selectedBlock_X, this.selectedBlock_Y].SpecialPowerUp;
 
 			//Sounds der comboBox hinzufügen
 			this.comboBoxBounceSound.Items.AddRange(Globals.Sounds.GetAllSoundNames());
@@ -983,7 +982,7 @@ namespace Arkanoid
 			}
 			//PowerUps
 			this.comboBoxPowerUp.Items.AddRange(Powerups.PowerupNames);
-			this.comboBoxPowerUp.SelectedIndex = 0;
+			this.comboBoxPowerUp.SelectedIndex = Globals.BlockTypes[this.currentBlockType].PowerUp;
 			
 			//Punkte 0 bis 10
 			for (i = 0; i < 11; i++)
