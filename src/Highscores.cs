@@ -97,6 +97,7 @@ namespace Arkanoid
 			this.ScoreTable.Columns.Add("Player", System.Type.GetType("System.String"));
 			this.ScoreTable.Columns.Add("Score", System.Type.GetType("System.Int32"));
 			this.ScoreTable.Columns.Add("Date", System.Type.GetType("System.DateTime"));
+			this.ScoreTable.DefaultView.AllowNew = false;
 			// 
 			// panelCampaign
 			// 
