@@ -13,6 +13,10 @@ namespace Arkanoid.Tests
     public static class GameProgram
     {
         private static Thread mMain;
+        /// <summary>
+        /// Menu clicks whose handlers have not returned yet, e.g. one that shows a modal dialog.
+        /// </summary>
+        private static int mClicksRunning;
 
         public static string LogFile
         {
@@ -28,23 +32,35 @@ namespace Arkanoid.Tests
             {
                 File.Delete(LogFile);
                 Globals.MainWindowInstance = null;
+                mClicksRunning = 0;
                 mMain = new Thread(delegate ()
                 {
                     typeof(global::Arkanoid.Arkanoid).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
                 });
                 mMain.SetApartmentState(ApartmentState.STA);
                 mMain.Start();
-                WaitUntil(delegate { return Globals.MainWindowInstance != null && Globals.MainWindowInstance.Visible; });
+                WaitUntil(delegate { return Globals.MainWindowInstance != null && Globals.MainWindowInstance.Visible && Globals.MainWindowInstance.IsHandleCreated; });
             }
             return Globals.MainWindowInstance;
         }
 
         /// <summary>
-        /// Closes the main window and waits for Main to return; false if it did not.
+        /// Closes the main window and waits for Main to return; false if it did not. The menu
+        /// handlers must have returned first: under Mono, closing the main window from inside a
+        /// dialog's modal loop leaves Main running.
         /// </summary>
         public static bool Stop()
         {
+            WaitUntil(delegate { return mClicksRunning == 0; });
             OnUi(delegate { Globals.MainWindowInstance.Close(); });
+            return mMain.Join(20000);
+        }
+
+        /// <summary>
+        /// Waits for Main to return by itself, e.g. after Game › Exit; false if it did not.
+        /// </summary>
+        public static bool WaitForEnd()
+        {
             return mMain.Join(20000);
         }
 
@@ -69,13 +85,21 @@ namespace Arkanoid.Tests
         /// </summary>
         public static void ClickMenu(string menu, string item)
         {
+            Interlocked.Increment(ref mClicksRunning);
             PostOnUi(delegate
             {
-                foreach (MenuItem top in Globals.MainWindowInstance.Menu.MenuItems)
-                    if (top.Text == menu)
-                        foreach (MenuItem sub in top.MenuItems)
-                            if (sub.Text == item)
-                                sub.PerformClick();
+                try
+                {
+                    foreach (MenuItem top in Globals.MainWindowInstance.Menu.MenuItems)
+                        if (top.Text == menu)
+                            foreach (MenuItem sub in top.MenuItems)
+                                if (sub.Text == item)
+                                    sub.PerformClick();
+                }
+                finally
+                {
+                    Interlocked.Decrement(ref mClicksRunning);
+                }
             });
         }
 
