@@ -136,14 +136,16 @@ namespace Arkanoid
 					// Test for collisions
 					CheckForCollisionsAgain |= CollideWithBlocks(level, ref points);
 					
-					// Blocks are tested before walls and shuttle; each handler shortens mWayToMove
-					// to the remaining part, so later tests see only the rest of the step.
+					// Blocks and shuttle are tested before the walls, so a step long enough to pass
+					// both the shuttle top and the ground still bounces off the shuttle; each handler
+					// shortens mWayToMove to the remaining part, so later tests see only the rest of
+					// the step.
+					CheckForCollisionsAgain |= CollideWithShuttle(shuttle);
+
 					Side hit = CollideWithGameCube();
 					if (hit == Side.Bottom)	//ball fell to the ground
 						return GameInstance.GameState.BallHitGround;
 					CheckForCollisionsAgain |= (hit != Side.None);
-
-					CheckForCollisionsAgain |= CollideWithShuttle(shuttle);
 					
 					n_collision_loops++;
 					// Each pass can consume a collision and reflect, so a ball wedged between
