@@ -191,6 +191,10 @@ namespace Arkanoid
             Cursor.Clip = new Rectangle(PointToScreen(this.Location), Size);
             Cursor.Hide();
 
+            //Keys go to the main window: take back the focus that a closed dialog or
+            //the hidden synchronizer left on no control
+            Globals.MainWindowInstance.Focus();
+
             //Keep track of whether the cursor is over the panel
             CurserCaptured = true;
             Globals.GameInstance.Pause = false;
