@@ -72,6 +72,8 @@ namespace Arkanoid
 																			  this.dataColumn2,
 																			  this.dataColumn3});
 			this.ScoreTable.TableName = "Hall of Fame";
+			// No new-row line: Mono's DataGrid, focused on an empty table, would edit a cell of it and throw.
+			this.ScoreTable.DefaultView.AllowNew = false;
 			// 
 			// dataColumn1
 			// 
@@ -203,6 +205,8 @@ namespace Arkanoid
 		{
 			dgHallOfFame.ResumeLayout();
 			this.Cursor=RememberedCursor;
+			// Mono's DataGrid misses the first row added to an empty table; Refresh rebuilds its rows.
+			((CurrencyManager)this.BindingContext[ScoreTable]).Refresh();
 			SetBestSizeForColumns();
 		}
 
@@ -225,7 +229,9 @@ namespace Arkanoid
 						index++;
 						// Ranks are 1-based with a trailing dot, e.g. "1.". Score must convert to
 						// int because that column is typed int.
-						ScoreTable.Rows.Add(new object[] {index.ToString()+".", entry.PlayerName, entry.Score});
+						object[] row = new object[] {index.ToString()+".", entry.PlayerName, entry.Score};
+						// On the UI thread, as in Highscores, or Mono's DataGrid redraws from this thread and hangs.
+						this.Invoke(new MethodInvoker(delegate { ScoreTable.Rows.Add(row); }));
 					}
 					this.visible=false;
 				}

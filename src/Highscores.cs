@@ -97,6 +97,9 @@ namespace Arkanoid
 			this.ScoreTable.Columns.Add("Player", System.Type.GetType("System.String"));
 			this.ScoreTable.Columns.Add("Score", System.Type.GetType("System.Int32"));
 			this.ScoreTable.Columns.Add("Date", System.Type.GetType("System.DateTime"));
+			// Mono's DataGrid edits the current cell when it gets the focus, and throws while the table
+			// is empty and its view allows new rows; this read-only grid never adds rows.
+			this.ScoreTable.DefaultView.AllowNew = false;
 			// 
 			// panelCampaign
 			// 
@@ -293,6 +296,8 @@ namespace Arkanoid
 		{
 			this.dgHighscores.ResumeLayout();
 			this.Cursor = RememberedCursor;
+			// Rebuilds the grid's rows: Mono's DataGrid misses the first row added to an empty table.
+			((CurrencyManager)this.BindingContext[ScoreTable]).Refresh();
 			this.cbCampaigns.Enabled = true;
 			// Sized after the rows arrive, because the row count decides whether the vertical
 			// scrollbar shows.
@@ -333,7 +338,10 @@ namespace Arkanoid
 							// Ranks follow the server's order: the first entry shows "1.", the
 							// second "2.".
 							i++;
-							ScoreTable.Rows.Add(new object[] {i.ToString() + ".", hsEntry.PlayerName, hsEntry.Score, hsEntry.SubmitDate});
+							object[] row = new object[] {i.ToString() + ".", hsEntry.PlayerName, hsEntry.Score, hsEntry.SubmitDate};
+							// Added on the UI thread: Mono's DataGrid scrolls its window from the thread
+							// that changes its table, and hangs in X11 when that is not the UI thread.
+							this.Invoke(new MethodInvoker(delegate { ScoreTable.Rows.Add(row); }));
 						}
 
 						// Only OK hides the label. Any other code leaves it visible with its
