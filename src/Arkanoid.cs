@@ -478,7 +478,15 @@ namespace Arkanoid {
       else
       {
         MessageBox.Show("The latest version is " + version + " - please update your Version (1.1.8.3) !", "Version Check", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-        System.Diagnostics.Process.Start("http://downloads.example/Software/Arkanoid/Arkanoid.aspx");
+        // Opening the download page needs a browser; where none is set up (Mono without
+        // xdg-open) Process.Start throws, and the message above has told the user already.
+        try
+        {
+          System.Diagnostics.Process.Start("http://downloads.example/Software/Arkanoid/Arkanoid.aspx");
+        }
+        catch (System.ComponentModel.Win32Exception)
+        {
+        }
       }
     }
 
