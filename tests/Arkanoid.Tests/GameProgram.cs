@@ -34,7 +34,8 @@ namespace Arkanoid.Tests
                 });
                 mMain.SetApartmentState(ApartmentState.STA);
                 mMain.Start();
-                WaitUntil(delegate { return Globals.MainWindowInstance != null && Globals.MainWindowInstance.Visible; });
+                // Mono sets Visible before it creates the handle that Invoke needs.
+                WaitUntil(delegate { return Globals.MainWindowInstance != null && Globals.MainWindowInstance.Visible && Globals.MainWindowInstance.IsHandleCreated; });
             }
             return Globals.MainWindowInstance;
         }
@@ -46,6 +47,17 @@ namespace Arkanoid.Tests
         {
             OnUi(delegate { Globals.MainWindowInstance.Close(); });
             return mMain.Join(20000);
+        }
+
+        /// <summary>
+        /// Closes a modal dialog and waits until its ShowDialog has returned (Mono destroys the
+        /// handle then). Until then the dialog's message loop runs, and a Stop meanwhile loses the
+        /// main window's quit message to it, so Main never returns.
+        /// </summary>
+        public static void CloseDialog(Form dialog)
+        {
+            OnUi(delegate { dialog.Close(); });
+            WaitUntil(delegate { return !dialog.IsHandleCreated; });
         }
 
         /// <summary>

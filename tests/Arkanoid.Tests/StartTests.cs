@@ -33,8 +33,8 @@ namespace Arkanoid.Tests
             {
                 foreach (Control control in about.Controls)
                     text += control.Text + "\n";
-                about.Close();
             });
+            GameProgram.CloseDialog(about);
             Assert.Contains(Globals.ApplicationName, text);
             Assert.Contains(Globals.ApplicationVersion, text);
             Assert.Contains(Globals.ApplicationBuildNumber, text);
