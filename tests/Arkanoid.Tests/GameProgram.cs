@@ -39,6 +39,7 @@ namespace Arkanoid.Tests
                 });
                 mMain.SetApartmentState(ApartmentState.STA);
                 mMain.Start();
+                // Mono sets Visible before it creates the handle that Invoke needs.
                 WaitUntil(delegate { return Globals.MainWindowInstance != null && Globals.MainWindowInstance.Visible && Globals.MainWindowInstance.IsHandleCreated; });
             }
             return Globals.MainWindowInstance;
@@ -62,6 +63,17 @@ namespace Arkanoid.Tests
         public static bool WaitForEnd()
         {
             return mMain.Join(20000);
+        }
+
+        /// <summary>
+        /// Closes a modal dialog and waits until its ShowDialog has returned (Mono destroys the
+        /// handle then). Until then the dialog's message loop runs, and a Stop meanwhile loses the
+        /// main window's quit message to it, so Main never returns.
+        /// </summary>
+        public static void CloseDialog(Form dialog)
+        {
+            OnUi(delegate { dialog.Close(); });
+            WaitUntil(delegate { return !dialog.IsHandleCreated; });
         }
 
         /// <summary>
