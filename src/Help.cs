@@ -113,8 +113,15 @@ namespace Arkanoid
 		#region eventhandlers
 		private void llbRegister_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
 		{
-			// Opens the registration page in the default browser.
-			System.Diagnostics.Process.Start("http://forum.example/EvraRel/YetAnotherForum/default.aspx?g=register");
+			// Opens the registration page in the default browser. Where none is set up (Mono without
+			// xdg-open) Process.Start throws, and the help window stays open.
+			try
+			{
+				System.Diagnostics.Process.Start("http://forum.example/EvraRel/YetAnotherForum/default.aspx?g=register");
+			}
+			catch (System.ComponentModel.Win32Exception)
+			{
+			}
 		}
 		#endregion
 	}

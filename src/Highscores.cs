@@ -248,7 +248,10 @@ namespace Arkanoid
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "Highscores";
 			this.TopMost = true;
-			this.Load += new System.EventHandler(this.Highscores_Load);
+			// Shown, not Load: Mono raises Load while the form's handle is still being created, before
+			// Invoke knows the UI thread, so the worker's first Invoke ran on the worker and made the
+			// label's window there, where its paint messages were never handled.
+			this.Shown += new System.EventHandler(this.Highscores_Load);
 			this.panelCampaign.ResumeLayout(false);
 			this.panelHighscores.ResumeLayout(false);
 			((System.ComponentModel.ISupportInitialize)(this.dgHighscores)).EndInit();

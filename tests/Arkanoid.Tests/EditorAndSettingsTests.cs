@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -222,6 +223,23 @@ namespace Arkanoid.Tests
             });
             Assert.Contains("Starting a game", text);
             Assert.DoesNotContain("\\rtf", text);
+            Assert.True(GameProgram.Stop());
+        }
+
+        [Fact]
+        public void HelpRegisterLinkWithoutABrowserLeavesTheGameRunning()
+        {
+            GameProgram.Start();
+            GameProgram.ClickMenu("?", "Help");
+            Help help = GameProgram.WaitForForm<Help>();
+            LinkLabel link = Find<LinkLabel>(help, "llbRegister");
+            // Raised as a click on the link raises it; this machine has no browser to open.
+            Exception thrown = Record.Exception(delegate
+            {
+                GameProgram.OnUi(delegate { typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) }); });
+            });
+            GameProgram.CloseDialog(help);
+            Assert.Null(thrown);
             Assert.True(GameProgram.Stop());
         }
 

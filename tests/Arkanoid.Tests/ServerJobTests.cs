@@ -1,8 +1,10 @@
 using System;
 using System.Collections;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -100,13 +102,23 @@ namespace Arkanoid.Tests
             campaign.SaveToFile(GameFile("Campaigns", "unsent" + mId));
             DataGrid grid = ShowHighscores("unsent" + mId);
             string text = null;
+            Rectangle area = Rectangle.Empty;
             GameProgram.OnUi(delegate
             {
                 Control label = grid.Parent.Controls["lblConnecting"];
                 text = label.Visible ? label.Text : "";
+                area = label.RectangleToScreen(label.ClientRectangle);
             });
+            // The text must also be drawn: Mono once left this label an unpainted box.
+            int textPixels = 0;
+            for (int i = 0; i < 30 && textPixels == 0; i++)
+            {
+                Thread.Sleep(100);
+                textPixels = DarkPixelsOnScreen(area);
+            }
             GameProgram.CloseDialog(grid.FindForm());
             Assert.Equal("This campaign is not listed on the server!", text);
+            Assert.NotEqual(0, textPixels);
             File.Delete(campaign.filename);
             Assert.True(GameProgram.Stop());
         }
@@ -311,6 +323,24 @@ namespace Arkanoid.Tests
         /// <summary>
         /// Opens Game › Highscores, chooses the campaign and waits for its answer; returns the grid.
         /// </summary>
+        /// <summary>
+        /// Counts the pixels in an area of the X display that are as dark as text.
+        /// </summary>
+        private static int DarkPixelsOnScreen(Rectangle area)
+        {
+            using (Bitmap shot = new Bitmap(area.Width, area.Height))
+            {
+                using (Graphics graphics = Graphics.FromImage(shot))
+                    graphics.CopyFromScreen(area.Location, Point.Empty, area.Size);
+                int dark = 0;
+                for (int x = 0; x < area.Width; x++)
+                    for (int y = 0; y < area.Height; y++)
+                        if (shot.GetPixel(x, y).GetBrightness() < 0.25f)
+                            dark++;
+                return dark;
+            }
+        }
+
         private static DataGrid ShowHighscores(string campaignName)
         {
             GameProgram.ClickMenu("Game", "Highscores");
