@@ -98,6 +98,8 @@ public class MP3Streaming
 			check();
 			Al.alGenSources(1, out source);
 			check();
+			Al.alSourcef(source, Al.AL_GAIN, 0.2f);
+			check();
 
             stream.Close();
         }

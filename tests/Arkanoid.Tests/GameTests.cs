@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -185,6 +186,34 @@ namespace Arkanoid.Tests
             Assert.True(GameProgram.Stop());
         }
 
+        /// <summary>
+        /// A restart stops the music, which makes its OpenAL source anew; the tune after it plays at
+        /// the gain the first source was given.
+        /// </summary>
+        [Fact]
+        public void MusicPlaysAtTheSameGainAfterARestart()
+        {
+            // Ten seconds of silent MPEG-1 Layer III frames: 128 kbit/s, 44.1 kHz, mono, 417 bytes each.
+            string tune = Path.Combine(Application.StartupPath, "Music", "silence.mp3");
+            byte[] frame = new byte[417];
+            new byte[] { 0xFF, 0xFB, 0x90, 0xC0 }.CopyTo(frame, 0);
+            using (FileStream file = File.Create(tune))
+                for (int i = 0; i < 383; i++)
+                    file.Write(frame, 0, frame.Length);
+            NewGame();
+            MP3Streaming streamer = Get<MP3Streaming>(Globals.Music, "streamer");
+            Thread first = Get<Thread>(Globals.Music, "PlayThread");
+            GameProgram.WaitUntil(streamer.playing);
+            float before = Gain(streamer);
+            GameProgram.ClickMenu("Game", "Restart (F2)");
+            GameProgram.WaitUntil(delegate { return !first.IsAlive && streamer.playing(); });
+            float after = Gain(streamer);
+            Assert.True(GameProgram.Stop());
+            File.Delete(tune);
+            Assert.Equal(0.2f, before);
+            Assert.Equal(before, after);
+        }
+
         [Fact]
         public void SavingALoadedCampaignAgainKeepsTheMD5ItsLoaderReports()
         {
@@ -281,6 +310,16 @@ namespace Arkanoid.Tests
         private static GameInstance.GameState State(GameInstance game)
         {
             return Get<GameInstance.GameState>(game, "mGameState");
+        }
+
+        [DllImport("libopenal.so.1")]
+        private static extern void alGetSourcef(int source, int param, out float value);
+
+        private static float Gain(MP3Streaming streamer)
+        {
+            float gain;
+            alGetSourcef(Get<int>(streamer, "source"), Tao.OpenAl.Al.AL_GAIN, out gain);
+            return gain;
         }
 
         [DllImport("libX11.so.6")]
