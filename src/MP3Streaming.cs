@@ -131,6 +131,10 @@ public class MP3Streaming
 		if (playing())
 			return true;
 
+		// A stopped source still holds its queued buffers, and OpenAL refuses to refill a queued
+		// buffer; unqueue them all first.
+		Al.alSourcei(source, Al.AL_BUFFER, 0);
+
 		if (!Stream(buffers[0]))    
 			return false;
 								   

@@ -21,6 +21,8 @@ namespace Arkanoid.Tests
         /// <summary>X keysyms of the keys the game reads.</summary>
         private const int XkRight = 0xff53, XkEscape = 0xff1b, XkF2 = 0xffbf;
 
+        private const int AlBuffersQueued = 0x1015;
+
         [Fact]
         public void NewPlaysTheChosenCampaignsFirstLevelAndStopReturnsToTheMenu()
         {
@@ -193,13 +195,7 @@ namespace Arkanoid.Tests
         [Fact]
         public void MusicPlaysAtTheSameGainAfterARestart()
         {
-            // Ten seconds of silent MPEG-1 Layer III frames: 128 kbit/s, 44.1 kHz, mono, 417 bytes each.
-            string tune = Path.Combine(Application.StartupPath, "Music", "silence.mp3");
-            byte[] frame = new byte[417];
-            new byte[] { 0xFF, 0xFB, 0x90, 0xC0 }.CopyTo(frame, 0);
-            using (FileStream file = File.Create(tune))
-                for (int i = 0; i < 383; i++)
-                    file.Write(frame, 0, frame.Length);
+            string tune = WriteSilentTune();
             NewGame();
             MP3Streaming streamer = Get<MP3Streaming>(Globals.Music, "streamer");
             Thread first = Get<Thread>(Globals.Music, "PlayThread");
@@ -212,6 +208,41 @@ namespace Arkanoid.Tests
             File.Delete(tune);
             Assert.Equal(0.2f, before);
             Assert.Equal(before, after);
+        }
+
+        /// <summary>
+        /// A source that ran dry (the stream could not keep up) is started again with both buffers
+        /// refilled, not queued twice.
+        /// </summary>
+        [Fact]
+        public void MusicStartsAgainAfterItsSourceRanDry()
+        {
+            string tune = WriteSilentTune();
+            NewGame();
+            MP3Streaming streamer = Get<MP3Streaming>(Globals.Music, "streamer");
+            GameProgram.WaitUntil(streamer.playing);
+            int source = Get<int>(streamer, "source"), queued;
+            Tao.OpenAl.Al.alSourceStop(source);
+            GameProgram.WaitUntil(streamer.playing);
+            Tao.OpenAl.Al.alGetSourcei(source, AlBuffersQueued, out queued);
+            Assert.True(GameProgram.Stop());
+            File.Delete(tune);
+            Assert.Equal(2, queued);
+        }
+
+        /// <summary>
+        /// Writes ten seconds of silent MPEG-1 Layer III frames (128 kbit/s, 44.1 kHz, mono, 417
+        /// bytes each) into the music folder, for the next start of the program to play.
+        /// </summary>
+        private static string WriteSilentTune()
+        {
+            string tune = Path.Combine(Application.StartupPath, "Music", "silence.mp3");
+            byte[] frame = new byte[417];
+            new byte[] { 0xFF, 0xFB, 0x90, 0xC0 }.CopyTo(frame, 0);
+            using (FileStream file = File.Create(tune))
+                for (int i = 0; i < 383; i++)
+                    file.Write(frame, 0, frame.Length);
+            return tune;
         }
 
         [Fact]
