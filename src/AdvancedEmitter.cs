@@ -118,8 +118,8 @@ namespace Arkanoid
 
             mCurrentLifeTime = 0.0f;
 
-            // The emitter reports Dead until Init has run and Update finds a live particle.
-            mDead = true;
+            // The emitter is alive until Update finds no particle alive or left to emit.
+            mDead = false;
         }
 
         public void Init() 
@@ -318,6 +318,8 @@ namespace Arkanoid
         public override void Reset()
         {
             mCurrentLifeTime = 0.0f;
+            mNumRestInitParticles = mPSInitInfo.numParticles;
+            mDead = false;
 
             foreach (AdvancedParticle mParticle in mParticles)
                 mParticle.Init();
@@ -329,10 +331,10 @@ namespace Arkanoid
 
             // determine max life time of system if intended for that
             mCurrentLifeTime += (float)deltaTime;
-            // When lifetime is exceeded this returns before the particles are touched, and mDead
-            // is left unchanged here.
+            // When lifetime is exceeded this returns before the particles are touched.
             if (mCurrentLifeTime > mPSInitInfo.maxLifeTime && mPSInitInfo.maxLifeTime > 0) 
             {
+                mDead = true;
                 return; // the system is set to dead in the case before restarting to be allowed
             }
             
@@ -382,10 +384,10 @@ namespace Arkanoid
                 }
                 else if (mNumRestInitParticles > 0 || mPSInitInfo.maxLifeTime < 0)
                 { // reactivate particle if it's allowed to...                    
+                    tempDead = false;
                     if (sFreq > 0)
                     {
                         this.reactivateParticle(mParticle);
-                        tempDead = false;
                         --sFreq;
                         if (mNumRestInitParticles > 0)
                             --mNumRestInitParticles;
@@ -394,8 +396,7 @@ namespace Arkanoid
                 }
             }
             
-            // Dead is set only when no particle was alive or reactivated; it is never cleared
-            // here.
+            // Dead is set only when no particle is alive or left to be reactivated; Reset clears it.
             if (tempDead) mDead = true;
         }
     }

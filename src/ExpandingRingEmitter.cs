@@ -157,8 +157,8 @@ namespace Arkanoid
 			Gl.glPushAttrib( Gl.GL_ALL_ATTRIB_BITS );
 			Gl.glDisable( Gl.GL_DEPTH_TEST );
 			Gl.glBindTexture( Gl.GL_TEXTURE_2D, Texture );
-			// glColor3b takes signed bytes, so these Color components are passed to it as such.
-			Gl.glColor3b( Color.R, Color.G, Color.B );
+			// Color components run from 0 to 255, as glColor3ub takes them.
+			Gl.glColor3ub( Color.R, Color.G, Color.B );
 
 			for( int i = 0; i < particleList.Count; i++ )
 			{

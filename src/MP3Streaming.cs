@@ -58,16 +58,16 @@ public class MP3Streaming
     public void start()
     {
 		stream = new Mp3Stream(filename);
-		stream.DecodeFrames(1); // Read in a frame so we can get the Format.
-		if (stream.Format == SoundFormat.Pcm16BitMono)
-			format = Al.AL_FORMAT_MONO16;
-		else
-			format = Al.AL_FORMAT_STEREO16;
-
-		playback();
-
     	try
         {
+			stream.DecodeFrames(1); // Read in a frame so we can get the Format.
+			if (stream.Format == SoundFormat.Pcm16BitMono)
+				format = Al.AL_FORMAT_MONO16;
+			else
+				format = Al.AL_FORMAT_STEREO16;
+
+			playback();
+
 			while (update() == true)
 			{
 				if(!playing())
@@ -80,6 +80,10 @@ public class MP3Streaming
 
 				Thread.Sleep(1);
 			}
+
+			// Let the queued buffers play out, so that the next start finds the source stopped.
+			while (playing())
+				Thread.Sleep(1);
 
 			stream.Close();
 
@@ -169,7 +173,9 @@ public class MP3Streaming
 
 			active = Stream(buffer);
 
-			Al.alSourceQueueBuffers(source, 1, ref buffer);
+			// A buffer the stream could not refill would replay its old data.
+			if (active)
+				Al.alSourceQueueBuffers(source, 1, ref buffer);
 			check();
 		}
 

@@ -29,17 +29,23 @@ namespace Arkanoid
 			BufferedStream is_Renamed = new BufferedStream(fileStream);
 			this.loader = new ByteLoader(is_Renamed);
 
-			this.ReadChunk(this.m_CurrentChunk);
-
-			if (this.m_CurrentChunk.ID != MAIN3DS)
+			try
 			{
-				Console.Out.WriteLine("Unable to load PRIMARY chuck from file!");
-				return false;
-			}
+				this.ReadChunk(this.m_CurrentChunk);
 
-			this.ProcessNextChunk(this.model, this.m_CurrentChunk);
-			this.ComputeNormals(this.model);
-			this.CleanUp();
+				if (this.m_CurrentChunk.ID != MAIN3DS)
+				{
+					Console.Out.WriteLine("Unable to load PRIMARY chuck from file!");
+					return false;
+				}
+
+				this.ProcessNextChunk(this.model, this.m_CurrentChunk);
+				this.ComputeNormals(this.model);
+			}
+			finally
+			{
+				this.CleanUp();
+			}
 
 			this.model.LoadTextures(Path.GetDirectoryName(file));
 			return true;
@@ -578,7 +584,7 @@ namespace Arkanoid
 					{
 						// Use the name of the texture file to load the bitmap, with an alpha
 						// and create a texture for it.
-						g_Texture[i] = OpenGLHelper.LoadTexture(pathOfModelFile + ((tMaterialInfo)pMaterials[i]).strFile);
+						g_Texture[i] = OpenGLHelper.LoadTexture(Path.Combine(pathOfModelFile, ((tMaterialInfo)pMaterials[i]).strFile));
 					}
 					// Set the texture ID for this material
 					((tMaterialInfo)pMaterials[i]).texureId = i;
@@ -839,13 +845,16 @@ namespace Arkanoid
 				int ch = 0;
 				try
 				{
-					ch = this.is_Renamed.ReadByte() & 0xFF;
+					ch = this.is_Renamed.ReadByte();
 				}
 				catch (System.IO.IOException ex)
 				{
 					System.Console.Error.WriteLine("IO Error, failed to read the next byte in the stream.");
 					SupportClass.WriteStackTrace(ex, Console.Error);
 				}
+				// A file that ends inside a chunk would otherwise read as endless 255s.
+				if (ch < 0)
+					throw new EndOfStreamException("The model file ends before its chunks do.");
 				return ch;
 			}
 

@@ -28,9 +28,11 @@ namespace Arkanoid
                 double Ratio = MaxTexSize / CurrentTexSize;
                 double NewTexSizeX = Math.Sqrt(Ratio) * bitmap.Width;
                 double NewTexSizeY = (NewTexSizeX * bitmap.Height) / bitmap.Width;
-                bitmap = new Bitmap(bitmap, new System.Drawing.Size(Convert.ToInt32(NewTexSizeX), Convert.ToInt32(NewTexSizeY)));
+                using (Bitmap original = bitmap)
+                    bitmap = new Bitmap(original, new System.Drawing.Size(Convert.ToInt32(NewTexSizeX), Convert.ToInt32(NewTexSizeY)));
             }
-            return LoadTexture(bitmap, textpe);
+            using (bitmap)
+                return LoadTexture(bitmap, textpe);
         } // LoadTexture(string path)
 
         public static int LoadTexture(string path)
@@ -279,9 +281,9 @@ namespace Arkanoid
             Gl.glBegin(Gl.GL_QUADS);
 
             double[] chunk = {
-                                size[0]/subdivisions,
-                                size[1]/subdivisions,
-                                size[2]/subdivisions
+                                (double)size[0]/subdivisions,
+                                (double)size[1]/subdivisions,
+                                (double)size[2]/subdivisions
                             };
             int[] divisions =
             {
@@ -458,7 +460,7 @@ namespace Arkanoid
                     familyName);
 
                 // Select Our Font Into The Device Context
-                Gdi.SelectObject(HDC, HFont);
+                IntPtr oldFont = Gdi.SelectObject(HDC, HFont);
 
                 // Create Space For 256 Char Outlines
                 glyphMetrics = new Gdi.GLYPHMETRICSFLOAT[256];
@@ -466,6 +468,7 @@ namespace Arkanoid
                 // Builds 256 Characters Starting At Character 0
                 Wgl.wglUseFontOutlines(HDC, 0, 255, 1000, deviation, 
                     chardepth, solid ? Wgl.WGL_FONT_POLYGONS : Wgl.WGL_FONT_LINES, glyphMetrics);
+                Gdi.SelectObject(HDC, oldFont);         // Deselect The Font, So It Can Be Deleted
                 Gdi.DeleteObject(HFont);                // Delete The Font
             } // Init
 

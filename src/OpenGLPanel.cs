@@ -90,6 +90,7 @@ namespace Arkanoid
                 {
                     MessageBox.Show("OpenGL Initialization Error!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     Application.Exit();
+                    return;
                 } // if
 
                 OpenGLEnabled = true;
@@ -168,6 +169,7 @@ namespace Arkanoid
 
                 Invalidate(true);
             }
+            base.OnResize(e);
         } // OnResize
         #endregion // Drawing
 
@@ -188,7 +190,7 @@ namespace Arkanoid
         public void ClipCursorToPanel()
         {
             //Sets the cursor so that it won't leave the panel
-            Cursor.Clip = new Rectangle(PointToScreen(this.Location), Size);
+            Cursor.Clip = new Rectangle(PointToScreen(Point.Empty), Size);
             Cursor.Hide();
 
             //Keys go to the main window: take back the focus that a closed dialog or

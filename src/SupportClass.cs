@@ -13,7 +13,7 @@ namespace Arkanoid
         public static char[] ToCharArray(sbyte[] sByteArray)
         {
             char[] charArray = new char[sByteArray.Length];
-            sByteArray.CopyTo(charArray, 0);
+            ToByteArray(sByteArray).CopyTo(charArray, 0);
             return charArray;
         }
 

@@ -18,19 +18,24 @@ namespace Mp3Sharp
     /// </summary>
     public class Mp3Stream
     {
+        private string mFileName;
         private MpegFile mFile;
         private float[] mSamples = new float[0];
 
         public Mp3Stream(string fileName)
         {
-            mFile = new MpegFile(fileName);
+            mFileName = fileName;
         }
 
         /// <summary>
-        /// Format and frequency are known once the file is open; nothing has to be decoded ahead.
+        /// Opens the file, reading its first frame header; format and frequency are known then.
         /// </summary>
         public void DecodeFrames(int frameCount)
         {
+            if (mFile == null)
+            {
+                mFile = new MpegFile(mFileName);
+            }
         }
 
         public SoundFormat Format
@@ -71,7 +76,10 @@ namespace Mp3Sharp
 
         public void Close()
         {
-            mFile.Dispose();
+            if (mFile != null)
+            {
+                mFile.Dispose();
+            }
         }
     }
 }

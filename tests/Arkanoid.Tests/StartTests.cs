@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -20,6 +22,31 @@ namespace Arkanoid.Tests
             Assert.True(GameProgram.Stop());
             Assert.Equal(new[] { "Game", "Settings", "Editor", "?" }, menus);
             Assert.False(File.Exists(GameProgram.LogFile));
+        }
+
+        /// <summary>
+        /// A model file cut off inside its chunks ends the load with an error, where the start
+        /// would otherwise hang on it.
+        /// </summary>
+        [Fact]
+        public void ATruncatedModelFileEndsItsLoadWithAnError()
+        {
+            string model = Path.GetTempFileName();
+            byte[] whole = File.ReadAllBytes(Path.Combine(Application.StartupPath, "Models", "PU_Money.3ds"));
+            Array.Resize(ref whole, whole.Length / 2);
+            File.WriteAllBytes(model, whole);
+            Exception error = null;
+            Thread load = new Thread(delegate ()
+            {
+                try { new Model3DS().Load(model); }
+                catch (Exception e) { error = e; }
+            });
+            load.IsBackground = true;
+            load.Start();
+            bool ended = load.Join(10000);
+            File.Delete(model);
+            Assert.True(ended, "the load never ended");
+            Assert.IsType<EndOfStreamException>(error);
         }
 
         [Fact]
