@@ -366,6 +366,7 @@ namespace Arkanoid {
     private void mnQMAbout_Click(object sender, System.EventArgs e) {
       About ab = new About();
       ab.ShowDialog();
+      ab.Dispose();
     }
 
     private void mnGameNew_Click(object sender, System.EventArgs e) {
@@ -388,6 +389,7 @@ namespace Arkanoid {
         // For a campaign named "Classic", this loads CampaignsBasePath + "Classic.xml".
         OGLPanel.enableOpenGL( Globals.CampaignsBasePath + ccsr.cbCampaigns.SelectedItem.ToString() + ".xml" );
       }
+      ccsr.Dispose();
 
 
     }
@@ -443,6 +445,7 @@ namespace Arkanoid {
     private void mnSettingsUser_Click(object sender, System.EventArgs e) {
       SetUser usr = new SetUser();
       usr.ShowDialog();
+      usr.Dispose();
     }
 
     private void mnSettingsConfig_Click(object sender, System.EventArgs e) {
@@ -464,10 +467,14 @@ namespace Arkanoid {
         vws.Timeout = Globals.Config.WebServiceTimeout;
         version = vws.GetLastestVersion();
       } 
+      catch (Exception)
+      {
+        MessageBox.Show("The version server is not reachable. Please try again later.", "Version Check", MessageBoxButtons.OK, MessageBoxIcon.Error);
+        return;
+      }
       finally 
       {
-        // The cursor is restored even when the call throws. The exception still leaves this
-        // handler.
+        // The cursor is restored even when the call fails.
         this.Cursor = oldCurser;
       }
 

@@ -242,7 +242,9 @@ namespace Arkanoid
 			{
 				text="Error connecting to global Highscores!";
 				visible=true;
-				this.Invoke(updatedelegate);
+				// A form the user has closed meanwhile has nothing left to show.
+				if (!this.IsDisposed)
+					this.Invoke(updatedelegate);
 			}
 			finally
 			{
@@ -250,7 +252,8 @@ namespace Arkanoid
 				MethodInvoker gatheringCompleteDelegate = new MethodInvoker(this.DataGatheringComplete);
 				// Runs on success and on failure, so layout is always resumed and the cursor
 				// restored.
-				this.Invoke(gatheringCompleteDelegate);
+				if (!this.IsDisposed)
+					this.Invoke(gatheringCompleteDelegate);
 			}
 		
 		}

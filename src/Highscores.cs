@@ -324,7 +324,8 @@ namespace Arkanoid
 				visible = true;
 				this.Invoke(ui);
 			
-				string campaignName = cbCampaigns.SelectedItem.ToString();
+				string campaignName = null;
+				this.Invoke(new MethodInvoker(delegate { campaignName = cbCampaigns.SelectedItem.ToString(); }));
 
 				HighscoreWS.HighscoreWS highscoreWS = new global::Arkanoid.HighscoreWS.HighscoreWS();
 				highscoreWS.Timeout = Globals.Config.WebServiceTimeout;
@@ -366,12 +367,15 @@ namespace Arkanoid
 			catch(Exception)
 			{
 				text = "Error connecting to global Highscores!";
-				this.Invoke(ui);
+				// A form the user has closed meanwhile has nothing left to show.
+				if (!this.IsDisposed)
+					this.Invoke(ui);
 			}
 			finally
 			{
 				MethodInvoker complete = new MethodInvoker(this.DataGatheringComplete);
-				this.Invoke(complete);
+				if (!this.IsDisposed)
+					this.Invoke(complete);
 			}
 		}
 

@@ -228,7 +228,7 @@ namespace Arkanoid
 
 			try 
 			{
-				this.Cursor=Cursors.WaitCursor;
+				this.Invoke(new MethodInvoker(delegate { this.Cursor=Cursors.WaitCursor; }));
 				CampaignWS.CampaignWS CWS = new CampaignWS.CampaignWS();
 				CWS.Timeout=Globals.Config.WebServiceTimeout;
 				campaignsOnServer=CWS.GetCampaignListOnServer();
@@ -245,7 +245,7 @@ namespace Arkanoid
 			}
 			finally 
 			{
-				this.Cursor=oldCursor;
+				this.Invoke(new MethodInvoker(delegate { this.Cursor=oldCursor; }));
 			}
 		}
 
@@ -340,6 +340,8 @@ namespace Arkanoid
 			}
 
 			this.dgDifferences.DataSource=DataGridItems;
+			// A second check binds the same list again, which the grid ignores; Refresh rebuilds its rows.
+			((CurrencyManager)this.BindingContext[DataGridItems]).Refresh();
 			this.SetBestSizeForColumns();
 			this.dgDifferences.Refresh();
 		}
@@ -422,9 +424,11 @@ namespace Arkanoid
 								// deleted first.
 								System.IO.File.Delete(filenameIncludingPath);
 							}
-							System.IO.FileStream FS = new System.IO.FileStream(filenameIncludingPath,System.IO.FileMode.CreateNew);
-							FS.Write( data,0, data.Length);
-							FS.Close();
+							using (System.IO.FileStream FS = new System.IO.FileStream(filenameIncludingPath,System.IO.FileMode.CreateNew))
+							{
+								FS.Write( data,0, data.Length);
+								FS.Close();
+							}
 						}
 					}
 					catch {}
@@ -445,9 +449,11 @@ namespace Arkanoid
 							{
 								System.IO.File.Delete(filenameIncludingPath);
 							}
-							System.IO.FileStream FS = new System.IO.FileStream(filenameIncludingPath,System.IO.FileMode.CreateNew);
-							FS.Write( data,0, data.Length);
-							FS.Close();
+							using (System.IO.FileStream FS = new System.IO.FileStream(filenameIncludingPath,System.IO.FileMode.CreateNew))
+							{
+								FS.Write( data,0, data.Length);
+								FS.Close();
+							}
 						}
 					}
 					catch {}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Specialized;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -186,6 +187,20 @@ namespace Arkanoid.Tests
             GameProgram.OnUi(delegate { Field<Button>(synchronizer, "btnSynch").PerformClick(); });
             Assert.Equal(new CampaignWS.CampaignWS().GetCampaignData("shared" + mId, 1), File.ReadAllBytes(campaign.filename));
             Assert.Equal(2, Level.LoadFromFile(older).LevelVersion);
+            // The check after synchronizing refills the same list; a level the server has gained
+            // meanwhile needs a row of the grid's own, as the next check shows.
+            File.Delete(PutLevel("later" + mId, 1));
+            rows.Clear();
+            GameProgram.ClickMenu("Game", "Synchronize Levels");
+            GameProgram.WaitUntil(delegate
+            {
+                GameProgram.OnUi(delegate
+                {
+                    for (int i = 0; i < ((IList)grid.DataSource).Count; i++)
+                        rows[grid[i, 0]] = grid.GetCellBounds(i, 0);
+                });
+                return rows.ContainsKey("later" + mId);
+            });
             GameProgram.ClickMenu("Game", "New");
             CampaignChooser chooser = GameProgram.WaitForForm<CampaignChooser>();
             GameProgram.OnUi(delegate
@@ -212,6 +227,24 @@ namespace Arkanoid.Tests
             GameProgram.Start();
             GameProgram.ClickMenu("?", "Check Version");
             Assert.Equal("Your Version (1.1.8.3) is up to date!", WaitForMessage());
+            Assert.True(GameProgram.Stop());
+        }
+
+        [Fact]
+        public void CheckVersionTellsThatTheServerIsUnreachable()
+        {
+            GameProgram.Start();
+            const string key = "Arkanoid.VersionWS.VersionWS";
+#pragma warning disable 618 // the game reads its service addresses this way
+            NameValueCollection settings = System.Configuration.ConfigurationSettings.AppSettings;
+#pragma warning restore 618
+            typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(settings, false);
+            string url = settings[key];
+            settings[key] = "http://127.0.0.1:9/VersionWS.asmx";
+            GameProgram.ClickMenu("?", "Check Version");
+            string message = WaitForMessage();
+            settings[key] = url;
+            Assert.Equal("The version server is not reachable. Please try again later.", message);
             Assert.True(GameProgram.Stop());
         }
 
