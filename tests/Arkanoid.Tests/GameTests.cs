@@ -231,16 +231,37 @@ namespace Arkanoid.Tests
         }
 
         /// <summary>
-        /// Writes ten seconds of silent MPEG-1 Layer III frames (128 kbit/s, 44.1 kHz, mono, 417
-        /// bytes each) into the music folder, for the next start of the program to play.
+        /// A tune that ends has played out what its source had queued, so the next tune starts on
+        /// a stopped source instead of after a stale buffer.
         /// </summary>
-        private static string WriteSilentTune()
+        [Fact]
+        public void ATuneHasPlayedOutWhenItEnds()
+        {
+            string tune = WriteSilentTune(1);
+            GameProgram.Start();
+            MP3Streaming streamer = Get<MP3Streaming>(Globals.Music, "streamer");
+            int playingAtEnd = -1;
+            MP3Streaming.MusicFinishedHandler finished = delegate { Interlocked.CompareExchange(ref playingAtEnd, streamer.playing() ? 1 : 0, -1); };
+            streamer.MusicFinished += finished;
+            NewGame();
+            GameProgram.WaitUntil(delegate { return playingAtEnd != -1; });
+            streamer.MusicFinished -= finished;
+            Assert.True(GameProgram.Stop());
+            File.Delete(tune);
+            Assert.Equal(0, playingAtEnd);
+        }
+
+        /// <summary>
+        /// Writes some seconds of silent MPEG-1 Layer III frames (128 kbit/s, 44.1 kHz, mono, 417
+        /// bytes each, about 38 a second) into the music folder, for the next start of the program to play.
+        /// </summary>
+        private static string WriteSilentTune(int seconds = 10)
         {
             string tune = Path.Combine(Application.StartupPath, "Music", "silence.mp3");
             byte[] frame = new byte[417];
             new byte[] { 0xFF, 0xFB, 0x90, 0xC0 }.CopyTo(frame, 0);
             using (FileStream file = File.Create(tune))
-                for (int i = 0; i < 383; i++)
+                for (int i = 0; i < 38.3 * seconds; i++)
                     file.Write(frame, 0, frame.Length);
             return tune;
         }
