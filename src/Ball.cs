@@ -296,9 +296,8 @@ namespace Arkanoid
 						mPosition.y = shuttle.mShuttleSize[1] + radius ;
 						mPosition.x = xPosAtMoveFraction;
 
-						// Unlike the wall handlers this scales the unit direction, not mWayToMove,
-						// so the remaining move is (1 - moveFraction) units regardless of speed.
-						mWayToMove = mDirection * (double)(1 - moveFraction);						// move to a fitting new position
+						// The new unit direction is scaled to the part of the step that is left.
+						mWayToMove = mDirection * (mWayToMove.Length * (1 - moveFraction));						// move to a fitting new position
 						
 						Globals.Sounds.Play(Sounds.Event.Bounce_Shuttle, (int)(mPosition.x*2000/600-1000));
 
@@ -487,9 +486,8 @@ namespace Arkanoid
 							mDirection.y = ApprallingDirection.y - mDirection.y;
 							mDirection = Vector3.Normalize( mDirection );
 
-							// As with the shuttle, this uses the unit direction, so the leftover
-							// length no longer depends on speed.
-							mWayToMove = mDirection * (1 - WayToCollisionRelative);
+							// mWayToMove was already shortened to the rest of the step above.
+							mWayToMove = mDirection * mWayToMove.Length;
 							break;
 					}
 				} // end changing Ball direction
@@ -613,11 +611,12 @@ namespace Arkanoid
 			NewCenter.x = -NewCenter.x;
 			NewCenter.y = -NewCenter.y;
 
+			double uv = NewCenter.x*NewCenter.x + NewCenter.y*NewCenter.y;
 			double p = 2*((NewCenter.x * (PointP.x - OldCenter.x) 
-				+ NewCenter.y * (PointP.y - OldCenter.y)));		
+				+ NewCenter.y * (PointP.y - OldCenter.y)))/uv;		
 			double q = ( (PointP.x - OldCenter.x)*(PointP.x - OldCenter.x) 
 				+ (PointP.y - OldCenter.y)*(PointP.y - OldCenter.y) 
-				- MovingCircleRadius*MovingCircleRadius );
+				- MovingCircleRadius*MovingCircleRadius )/uv;
 			double BigR = p*p-4*q;
 
 			if (BigR >= 0)

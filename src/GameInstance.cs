@@ -579,6 +579,7 @@ namespace Arkanoid
             mPoints = 0;
             mBallsTillDeath = Globals.BallsOnStart;
             mGameState = GameState.BallOnShuttle;
+            mLevelFinishBonusHasBeenGiven = false;
             // Active powerups are stopped before the level switch so their effects do not carry
             // into the new game.
             mPowerupManager.StopAll(mBall);
@@ -721,6 +722,7 @@ namespace Arkanoid
             mGameState = GameState.BallOnShuttle;
             mBallsTillDeath = Globals.BallsOnStart;
             mPoints = 0;
+            mLevelFinishBonusHasBeenGiven = false;
             mSecondTimer = 0.0;
             mFramesLastSecond = 0;
             mFramesThisSecond = 0;

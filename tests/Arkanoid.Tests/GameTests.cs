@@ -189,6 +189,69 @@ namespace Arkanoid.Tests
         }
 
         /// <summary>
+        /// F2, or Stop and New, in the countdown after the last ball is lost starts over; the
+        /// level cleared next still gives its bonus.
+        /// </summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void StartingOverInTheCountdownKeepsTheNextLevelsBonus(bool stopAndNew)
+        {
+            GameInstance game = NewGame();
+            for (int ball = 0; ball < 3; ball++)
+            {
+                Launch(game);
+                Play(game, 30, delegate { return State(game) != GameInstance.GameState.BallInAir; }, Away);
+            }
+            Assert.Equal(GameInstance.GameState.PointsCountdown, State(game));
+            Play(game, Frame);
+            if (stopAndNew)
+            {
+                GameProgram.ClickMenu("Game", "Stop");
+                GameProgram.WaitUntil(delegate { return !Globals.MainWindowInstance.OGLPanel.OpenGLEnabled; });
+                NewGame();
+            }
+            else
+            {
+                Key(XkF2, true);
+                GameProgram.WaitUntil(delegate { return (bool)Get<Hashtable>(game, "mKeys")[Keys.F2]; });
+                Play(game, Frame);
+                Key(XkF2, false);
+                GameProgram.WaitUntil(delegate { return !(bool)Get<Hashtable>(game, "mKeys")[Keys.F2]; });
+            }
+            Launch(game);
+            Play(game, 900, delegate { return State(game) == GameInstance.GameState.PointsCountdown; }, Under);
+            int points = Get<int>(game, "mPoints");
+            Play(game, Frame);
+            Assert.Equal(points + Get<Level>(game, "mCurrentLevel").LevelFinishBonusPoints, Get<int>(game, "mPoints"));
+            Assert.True(GameProgram.Stop());
+        }
+
+        /// <summary>
+        /// A ball flying up and left past a block's lower left corner, which it misses by about one
+        /// unit, leaves the block whole.
+        /// </summary>
+        [Fact]
+        public void BallPassesABlockCornerItDoesNotTouch()
+        {
+            GameInstance game = NewGame();
+            Ball ball = Get<Ball>(game, "mBall");
+            Level level = new Level();
+            level[5, 5] = new Block();
+            level[5, 5].BlockType = 1;
+            int[] corner = level.BlockIndexToPosition(new int[] { 5, 5 }, Corner.BottomLeft);
+            int health = level[5, 5].CurrentHealth, points = 0;
+            GameProgram.OnUi(delegate
+            {
+                Set(ball, "mPosition", new Vector3(corner[0] + 1, corner[1] - 14, 50));
+                Set(ball, "mDirection", Vector3.Normalize(new Vector3(-1, 1, 0)));
+                ball.update(Frame, Get<Shuttle>(game, "mShuttle"), level, GameInstance.GameState.BallInAir, ref points);
+            });
+            Assert.True(GameProgram.Stop());
+            Assert.Equal(health, level[5, 5].CurrentHealth);
+        }
+
+        /// <summary>
         /// A restart stops the music, which makes its OpenAL source anew; the tune after it plays at
         /// the gain the first source was given.
         /// </summary>
@@ -336,6 +399,11 @@ namespace Arkanoid.Tests
         private static T Get<T>(object owner, string field)
         {
             return (T)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        private static void Set(object owner, string field, object value)
+        {
+            owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, value);
         }
 
         private static GameInstance.GameState State(GameInstance game)
