@@ -24,8 +24,8 @@ namespace Arkanoid
 		private string mGAME_VERSION = "1.1.8.3";
 		private byte mCampaignVersion = 1;
 		/// <summary>
-		/// Only set by LoadFromFile from the hash Crypter reports while decrypting; a campaign
-		/// built in memory keeps null here.
+		/// Only set from the hash Crypter reports while LoadFromFile decrypts; a campaign built in
+		/// memory keeps null here.
 		/// </summary>
 		private byte[] mMD5Hash;
 
@@ -160,9 +160,14 @@ namespace Arkanoid
 		public Campaign(string filename)
 		{
 			this.filename = filename;
-			// The result of LoadFromFile is discarded, so this instance keeps an empty level list;
-			// the call only matters for creating a blank file when none exists.
-			LoadFromFile(filename);
+			// XmlSerializer cannot fill this instance, so what LoadFromFile read is copied over; a
+			// missing file is written as a blank campaign first.
+			Campaign loaded = LoadFromFile(filename);
+			levelNames = loaded.levelNames;
+			mGAME = loaded.mGAME;
+			mGAME_VERSION = loaded.mGAME_VERSION;
+			mCampaignVersion = loaded.mCampaignVersion;
+			mMD5Hash = loaded.mMD5Hash;
 		}
 
 		/// <summary>

@@ -172,7 +172,16 @@ namespace Arkanoid
         {
             this.filename = filename;
             this.Clear();
-            Level.LoadFromFile(filename);
+            // XmlSerializer cannot fill this instance, so what LoadFromFile read is copied over.
+            Level loaded = Level.LoadFromFile(filename);
+            this.mGAME = loaded.mGAME;
+            this.mGAME_VERSION = loaded.mGAME_VERSION;
+            this.mLevelVersion = loaded.mLevelVersion;
+            this.mSkinname = loaded.mSkinname;
+            this.mMusicname = loaded.mMusicname;
+            this.mLevelFinishBonusPoints = loaded.mLevelFinishBonusPoints;
+            this.mLevelArray = loaded.mLevelArray;
+            this.mMD5Hash = loaded.mMD5Hash;
         }
 
         /// <summary>

@@ -322,6 +322,25 @@ namespace Arkanoid.Tests
             Assert.Equal(new object[] { "level1.xml", "level2.xml" }, again.levelNames.ToArray());
         }
 
+        [Fact]
+        public void ACampaignMadeFromItsFileHoldsItsLevels()
+        {
+            Campaign campaign = new Campaign(Path.Combine(Application.StartupPath, "Campaigns", "Classic.xml"));
+            Assert.Equal(new object[] { "level1.xml", "level2.xml" }, campaign.levelNames.ToArray());
+        }
+
+        [Fact]
+        public void ALevelMadeFromItsFileHoldsItsBlocksAndSkin()
+        {
+            GameProgram.Start();
+            string file = Path.Combine(Application.StartupPath, "Levels", "level2.xml");
+            Level level = new Level(file), loaded = Level.LoadFromFile(file);
+            Assert.True(GameProgram.Stop());
+            Assert.Equal("space", level.Skinname);
+            Converter<Block, int> type = delegate (Block block) { return block.BlockType; };
+            Assert.Equal(Array.ConvertAll(loaded.mLevelArray, type), Array.ConvertAll(level.mLevelArray, type));
+        }
+
         /// <summary>
         /// Starts the program, plays Game › New with the chooser's campaign and pauses the frame
         /// loop, so the test steps the game itself.
