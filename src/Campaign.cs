@@ -183,9 +183,14 @@ namespace Arkanoid
 
 			XmlSerializer xsCampaign = new XmlSerializer(typeof(Campaign));
 			TextWriter writerWithEncryption = Crypter.GetEncryptingTextWriter(campaignFilename, false);
-			xsCampaign.Serialize(writerWithEncryption, this);
-			// The writer is closed only on success; an exception in Serialize leaves it open.
-			writerWithEncryption.Close();
+			try
+			{
+				xsCampaign.Serialize(writerWithEncryption, this);
+			}
+			finally
+			{
+				writerWithEncryption.Close();
+			}
 		}
 
 		/// <summary>

@@ -196,8 +196,14 @@ namespace Arkanoid
                 XmlSerializer serializer =
                 new XmlSerializer(typeof(Level));
                 TextWriter t=Crypter.GetEncryptingTextWriter(levelFilename,false); 
-                serializer.Serialize(t, this);
-                t.Close();
+                try
+                {
+                    serializer.Serialize(t, this);
+                }
+                finally
+                {
+                    t.Close();
+                }
             }
             catch (Exception e)
             {
@@ -260,6 +266,7 @@ namespace Arkanoid
         public void DecreaseLivingBlockCount(int blockx, int blocky)
         {
             Tao.OpenGl.Gl.glDeleteLists(this[blockx, blocky].DisplayList, 1);
+            this[blockx, blocky].DisplayList = -1;
             // The count stays at zero if this is called again after every block is gone.
             if (this.mNumBlocks > 0)
             {

@@ -678,6 +678,9 @@ namespace Arkanoid
 				level = Level.LoadFromFile(openLevelDialog.FileName);
 
 				GenerateComboboxItemLists();
+				// The combos were just refilled, so the current type's values are selected in them
+				// again.
+				this.ChangeCurrentBlockType(this.currentBlockType);
 		
 				this.panelLevel.Invalidate();
 				MessageBox.Show("Level " + level.filename + " loaded", "Arkanoid LevelEditor");

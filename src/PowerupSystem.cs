@@ -155,6 +155,7 @@ namespace Arkanoid
             Gl.glPushAttrib( Gl.GL_ALL_ATTRIB_BITS );
 
             Gl.glTranslatef( mPosition.x, mPosition.y, mPosition.z );
+            Gl.glRotatef( yRotation, 0, 1, 0 );
             Gl.glMaterialfv( Gl.GL_FRONT_AND_BACK, Gl.GL_AMBIENT_AND_DIFFUSE, new float[] { 0.5f, 0.5f, 0.5f, 1.0f } );
             Gl.glMaterialfv( Gl.GL_FRONT_AND_BACK, Gl.GL_SPECULAR, new float[] { 1.0f, 1.0f, 1.0f, 1.0f } );
             Gl.glMaterialfv( Gl.GL_FRONT_AND_BACK, Gl.GL_SHININESS, new float[] { 100.0f } );

@@ -142,8 +142,9 @@ namespace Arkanoid
 		{
 			float PositionDifference = desiredPos - CurrentPos ;	// in units (px)
 			
-			// Calculate the desired speed.
+			// Calculate the desired speed, at most maxSpeed either way.
 			currentSpeed = PositionDifference * SpeedFactor;
+			currentSpeed = Math.Max( -maxSpeed, Math.Min( maxSpeed, currentSpeed ) );
 
 			// The new position depends on the time that has past since the last update,
 			// as well as on the current speed.
