@@ -172,7 +172,16 @@ namespace Arkanoid
         {
             this.filename = filename;
             this.Clear();
-            Level.LoadFromFile(filename);
+            // XmlSerializer cannot fill this instance, so what LoadFromFile read is copied over.
+            Level loaded = Level.LoadFromFile(filename);
+            this.mGAME = loaded.mGAME;
+            this.mGAME_VERSION = loaded.mGAME_VERSION;
+            this.mLevelVersion = loaded.mLevelVersion;
+            this.mSkinname = loaded.mSkinname;
+            this.mMusicname = loaded.mMusicname;
+            this.mLevelFinishBonusPoints = loaded.mLevelFinishBonusPoints;
+            this.mLevelArray = loaded.mLevelArray;
+            this.mMD5Hash = loaded.mMD5Hash;
         }
 
         /// <summary>
@@ -187,8 +196,14 @@ namespace Arkanoid
                 XmlSerializer serializer =
                 new XmlSerializer(typeof(Level));
                 TextWriter t=Crypter.GetEncryptingTextWriter(levelFilename,false); 
-                serializer.Serialize(t, this);
-                t.Close();
+                try
+                {
+                    serializer.Serialize(t, this);
+                }
+                finally
+                {
+                    t.Close();
+                }
             }
             catch (Exception e)
             {
@@ -251,6 +266,7 @@ namespace Arkanoid
         public void DecreaseLivingBlockCount(int blockx, int blocky)
         {
             Tao.OpenGl.Gl.glDeleteLists(this[blockx, blocky].DisplayList, 1);
+            this[blockx, blocky].DisplayList = -1;
             // The count stays at zero if this is called again after every block is gone.
             if (this.mNumBlocks > 0)
             {
