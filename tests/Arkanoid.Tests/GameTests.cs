@@ -343,17 +343,15 @@ namespace Arkanoid.Tests
             Assert.Equal(new object[] { "level1.xml", "level2.xml" }, again.levelNames.ToArray());
         }
 
+        /// <summary>
+        /// A campaign or level made from its file holds what the file holds, as the loader's does.
+        /// </summary>
         [Fact]
-        public void ACampaignMadeFromItsFileHoldsItsLevels()
-        {
-            Campaign campaign = new Campaign(Path.Combine(Application.StartupPath, "Campaigns", "Classic.xml"));
-            Assert.Equal(new object[] { "level1.xml", "level2.xml" }, campaign.levelNames.ToArray());
-        }
-
-        [Fact]
-        public void ALevelMadeFromItsFileHoldsItsBlocksAndSkin()
+        public void ACampaignOrLevelMadeFromItsFileHoldsWhatTheFileHolds()
         {
             GameProgram.Start();
+            Campaign campaign = new Campaign(Path.Combine(Application.StartupPath, "Campaigns", "Classic.xml"));
+            Assert.Equal(new object[] { "level1.xml", "level2.xml" }, campaign.levelNames.ToArray());
             string file = Path.Combine(Application.StartupPath, "Levels", "level2.xml");
             Level level = new Level(file), loaded = Level.LoadFromFile(file);
             Assert.True(GameProgram.Stop());
