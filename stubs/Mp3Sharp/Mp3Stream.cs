@@ -32,10 +32,7 @@ namespace Mp3Sharp
         /// </summary>
         public void DecodeFrames(int frameCount)
         {
-            if (mFile == null)
-            {
-                mFile = new MpegFile(mFileName);
-            }
+            mFile = new MpegFile(mFileName);
         }
 
         public SoundFormat Format
