@@ -466,7 +466,7 @@ namespace Arkanoid
                 glyphMetrics = new Gdi.GLYPHMETRICSFLOAT[256];
 
                 // Builds 256 Characters Starting At Character 0
-                Wgl.wglUseFontOutlines(HDC, 0, 255, 1000, deviation, 
+                Wgl.wglUseFontOutlines(HDC, 0, 255, Globals.FontListBase, deviation, 
                     chardepth, solid ? Wgl.WGL_FONT_POLYGONS : Wgl.WGL_FONT_LINES, glyphMetrics);
                 Gdi.SelectObject(HDC, oldFont);         // Deselect The Font, So It Can Be Deleted
                 Gdi.DeleteObject(HFont);                // Delete The Font
@@ -502,7 +502,7 @@ namespace Arkanoid
                 Gl.glTranslatef((float)x / size, (float)y / size, (float)z);
                 Gl.glDisable(Gl.GL_TEXTURE_2D);
                 Gl.glColor3ub(color.R, color.G, color.B);
-                Gl.glListBase(1000);
+                Gl.glListBase(Globals.FontListBase);
                 Gl.glCallLists(str.Length, Gl.GL_UNSIGNED_BYTE, str);
                 Gl.glPopAttrib();
                 Gl.glPopMatrix();
@@ -514,7 +514,7 @@ namespace Arkanoid
             public static void Init(IntPtr HDC)
             {
                 // Builds 256 Characters Starting At Character 0
-                Wgl.wglUseFontBitmaps(HDC, 0, 255, 1000);
+                Wgl.wglUseFontBitmaps(HDC, 0, 255, Globals.FontListBase);
             }
 
             public static void DrawString(int x, int y, Color color, string str)
@@ -525,7 +525,7 @@ namespace Arkanoid
                 Gl.glDisable(Gl.GL_TEXTURE_2D);
                 Gl.glColor3ub(color.R, color.G, color.B);   
                 PositionText(x, y);
-                Gl.glListBase(1000);
+                Gl.glListBase(Globals.FontListBase);
                 Gl.glCallLists(buffer.Length, Gl.GL_UNSIGNED_BYTE, buffer);
                 Gl.glEnable(Gl.GL_TEXTURE_2D);
             } // DrawString
