@@ -542,7 +542,7 @@ namespace Arkanoid
                 Gl.glPushMatrix();
                 Gl.glLoadIdentity();
 
-                y = Globals.OGLPanelHeight - 10 - y;
+                y = Globals.OGLPanelHeight - Globals.Font2DHeight - y;
                 Gl.glViewport(x - 1, y - 1, 0, 0);
                 Gl.glRasterPos4f(0, 0, 0, 1);
 
