@@ -76,7 +76,7 @@ namespace Arkanoid
 		public LevelEditor()
 		{
 			InitializeComponent();
-			this.Text += "2004.11.0001";
+			this.Text += Globals.ApplicationBuildNumber;
 	
 			this.saveLevelDialog.InitialDirectory = Globals.LevelsBasePath;
 			this.openLevelDialog.InitialDirectory = Globals.LevelsBasePath;
