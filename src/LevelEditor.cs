@@ -764,9 +764,9 @@ namespace Arkanoid
 				this.panelLevel.Height));
 			
 			// The level indexer is [column, row]; i runs over columns and j over rows.
-			for (int i = 0; i < 16; i++)
+			for (int i = 0; i < Level.Level_SIZE_X; i++)
 			{
-				for (int j = 0; j < 16; j++)
+				for (int j = 0; j < Level.Level_SIZE_Y; j++)
 				{
 					currentBlockType = level[i, j].BlockType;
 					//Wenn nicht das Default Block HasNoTexture, dann zeichne es
