@@ -752,7 +752,7 @@ namespace Arkanoid
 
 		private void DrawLevel()
 		{
-			int currentBlockType = 0;
+			int cellBlockType = 0;
 			String imageName = "None";
 
 			// The back buffer is cleared with the panel colour each time, so cells that became
@@ -768,9 +768,9 @@ namespace Arkanoid
 			{
 				for (int j = 0; j < Level.Level_SIZE_Y; j++)
 				{
-					currentBlockType = level[i, j].BlockType;
+					cellBlockType = level[i, j].BlockType;
 					//Wenn nicht das Default Block HasNoTexture, dann zeichne es
-					imageName = Globals.BlockTypes[currentBlockType].Texture;
+					imageName = Globals.BlockTypes[cellBlockType].Texture;
 					// "None" marks a type without a texture. Only other names are looked up in
 					// Globals.Textures.
 					if (imageName != "None")
