@@ -642,8 +642,8 @@ namespace Arkanoid
 			// The level is written first, so the submit dialog gets a file that matches what is on
 			// screen.
 			this.level.SaveToFile();
-			SubmitLevel f = new SubmitLevel(this.level.filename);
-			f.ShowDialog();
+			SubmitLevel frmSubmitLevel = new SubmitLevel(this.level.filename);
+			frmSubmitLevel.ShowDialog();
 		}
 
 		private void menuItemEvraRelGetMoreLevels_Click(object sender, System.EventArgs e)
@@ -931,9 +931,9 @@ namespace Arkanoid
 			this.comboBoxBlockPowerup.Items.Clear();
 
 			//Combobox SKINS FILLEN
-			foreach (string path in Globals.Skins.skinnames)
+			foreach (string skinName in Globals.Skins.skinnames)
 			{
-				this.comboBoxSkin.Items.Add(path);
+				this.comboBoxSkin.Items.Add(skinName);
 			}
 			//Combobox aktuellen selektieren
 			this.comboBoxSkin.SelectedItem = level.Skinname;
@@ -953,9 +953,9 @@ namespace Arkanoid
 				
 			//Aktuelle Texturen in comboBoxTexture füllen
 			this.comboBoxTexture.Items.Add("None");
-			foreach (string path in Globals.Textures.Images.Keys)
+			foreach (string textureName in Globals.Textures.Images.Keys)
 			{
-				this.comboBoxTexture.Items.Add(path);
+				this.comboBoxTexture.Items.Add(textureName);
 			}
 			//und in comboBoxSpecialPowerup
 			this.comboBoxBlockPowerup.Items.AddRange(Powerups.PowerupNames);
