@@ -893,9 +893,7 @@ namespace Arkanoid
 		/// <returns></returns>
 		private int GetBlockTypeFromPanelLevel(int x, int y)
 		{
-			int currBlockType = this.level[this.GetLevelXFromPanelLevelX(x), this.GetLevelYFromPanelLevelY(y)].BlockType;
-
-			return currBlockType;
+			return this.level[this.GetLevelXFromPanelLevelX(x), this.GetLevelYFromPanelLevelY(y)].BlockType;
 		}
 
 		private void comboBoxSkin_SelectedIndexChanged(object sender, System.EventArgs e)
