@@ -26,8 +26,8 @@ namespace Arkanoid
 		public bool Load(System.String file)
 		{
 			FileStream fileStream  = new FileStream(file, FileMode.Open, FileAccess.Read);
-			BufferedStream is_Renamed = new BufferedStream(fileStream);
-			this.loader = new ByteLoader(is_Renamed);
+			BufferedStream bufferedStream = new BufferedStream(fileStream);
+			this.loader = new ByteLoader(bufferedStream);
 
 			try
 			{
@@ -733,16 +733,16 @@ namespace Arkanoid
 		/// It also provides information on the number of bytes read.</summary>
 		private class ByteLoader
 		{
-			private Stream is_Renamed = null;
+			private Stream inputStream = null;
 
 			public int readLength = 0;
 
 			/// <summary>Creates a ByteLoader.</summary>
-			/// <param name="is_Renamed">the InputStream to read from
+			/// <param name="inputStream">the InputStream to read from
 			/// </param>
-			public ByteLoader(Stream is_Renamed)
+			public ByteLoader(Stream inputStream)
 			{
-				this.is_Renamed = is_Renamed;
+				this.inputStream = inputStream;
 			}
 
 			/// <summary>Reads 1 byte from the inputstream.</summary>
@@ -845,7 +845,7 @@ namespace Arkanoid
 				int ch = 0;
 				try
 				{
-					ch = this.is_Renamed.ReadByte();
+					ch = this.inputStream.ReadByte();
 				}
 				catch (System.IO.IOException ex)
 				{
@@ -863,7 +863,7 @@ namespace Arkanoid
 			{
 				try
 				{
-					this.is_Renamed.Close();
+					this.inputStream.Close();
 				}
 				catch (System.IO.IOException ex)
 				{
