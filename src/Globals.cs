@@ -315,7 +315,7 @@ namespace Arkanoid
         public static float randMinusOne2One()
         {
             // Returns steps of 0.01 from -1.00 to 0.99; 1 itself is never produced.
-            return (float)((rand.Next(200) - 100) / 100.0f);
+            return (rand.Next(200) - 100) / 100.0f;
         }
 
         public static float randZero2Pi()
