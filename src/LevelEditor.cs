@@ -76,7 +76,7 @@ namespace Arkanoid
 		public LevelEditor()
 		{
 			InitializeComponent();
-			this.Text += "2004.11.0001";
+			this.Text += Globals.ApplicationBuildNumber;
 	
 			this.saveLevelDialog.InitialDirectory = Globals.LevelsBasePath;
 			this.openLevelDialog.InitialDirectory = Globals.LevelsBasePath;
@@ -642,8 +642,8 @@ namespace Arkanoid
 			// The level is written first, so the submit dialog gets a file that matches what is on
 			// screen.
 			this.level.SaveToFile();
-			SubmitLevel f = new SubmitLevel(this.level.filename);
-			f.ShowDialog();
+			SubmitLevel frmSubmitLevel = new SubmitLevel(this.level.filename);
+			frmSubmitLevel.ShowDialog();
 		}
 
 		private void menuItemEvraRelGetMoreLevels_Click(object sender, System.EventArgs e)
@@ -752,7 +752,7 @@ namespace Arkanoid
 
 		private void DrawLevel()
 		{
-			int currentBlockType = 0;
+			int cellBlockType = 0;
 			String imageName = "None";
 
 			// The back buffer is cleared with the panel colour each time, so cells that became
@@ -764,13 +764,13 @@ namespace Arkanoid
 				this.panelLevel.Height));
 			
 			// The level indexer is [column, row]; i runs over columns and j over rows.
-			for (int i = 0; i < 16; i++)
+			for (int i = 0; i < Level.Level_SIZE_X; i++)
 			{
-				for (int j = 0; j < 16; j++)
+				for (int j = 0; j < Level.Level_SIZE_Y; j++)
 				{
-					currentBlockType = level[i, j].BlockType;
+					cellBlockType = level[i, j].BlockType;
 					//Wenn nicht das Default Block HasNoTexture, dann zeichne es
-					imageName = Globals.BlockTypes[currentBlockType].Texture;
+					imageName = Globals.BlockTypes[cellBlockType].Texture;
 					// "None" marks a type without a texture. Only other names are looked up in
 					// Globals.Textures.
 					if (imageName != "None")
@@ -893,9 +893,7 @@ namespace Arkanoid
 		/// <returns></returns>
 		private int GetBlockTypeFromPanelLevel(int x, int y)
 		{
-			int currBlockType = this.level[this.GetLevelXFromPanelLevelX(x), this.GetLevelYFromPanelLevelY(y)].BlockType;
-
-			return currBlockType;
+			return this.level[this.GetLevelXFromPanelLevelX(x), this.GetLevelYFromPanelLevelY(y)].BlockType;
 		}
 
 		private void comboBoxSkin_SelectedIndexChanged(object sender, System.EventArgs e)
@@ -931,9 +929,9 @@ namespace Arkanoid
 			this.comboBoxBlockPowerup.Items.Clear();
 
 			//Combobox SKINS FILLEN
-			foreach (string path in Globals.Skins.skinnames)
+			foreach (string skinName in Globals.Skins.skinnames)
 			{
-				this.comboBoxSkin.Items.Add(path);
+				this.comboBoxSkin.Items.Add(skinName);
 			}
 			//Combobox aktuellen selektieren
 			this.comboBoxSkin.SelectedItem = level.Skinname;
@@ -953,9 +951,9 @@ namespace Arkanoid
 				
 			//Aktuelle Texturen in comboBoxTexture füllen
 			this.comboBoxTexture.Items.Add("None");
-			foreach (string path in Globals.Textures.Images.Keys)
+			foreach (string textureName in Globals.Textures.Images.Keys)
 			{
-				this.comboBoxTexture.Items.Add(path);
+				this.comboBoxTexture.Items.Add(textureName);
 			}
 			//und in comboBoxSpecialPowerup
 			this.comboBoxBlockPowerup.Items.AddRange(Powerups.PowerupNames);
