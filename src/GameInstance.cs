@@ -657,7 +657,7 @@ namespace Arkanoid
             {
                 // Each remaining ball is worth 50 points, e.g. 2 balls give 100; the count is
                 // zeroed so the side panel shows none left.
-                mPoints += mBallsTillDeath * 50;
+                mPoints += mBallsTillDeath * Ball.PointsForNotUsing;
                 mBallsTillDeath = 0;
                 // The dialog runs on the following frame, so the ball bonus is visible in the
                 // score for one frame before submission.
