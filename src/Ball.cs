@@ -552,7 +552,7 @@ namespace Arkanoid
 
 			int[] BlockToStart = new int[2];
 			// 16 by 16 is the block grid size; the loop below rejects indices outside 0..15.
-			int[] BlockToEnd = {16, 16};
+			int[] BlockToEnd = {Level.Level_SIZE_X, Level.Level_SIZE_Y};
 			//get all blocks the Ball could go through on its way (between start and end)
 			level.PointToBlockIndex(mPosition.x, mPosition.y, out BlockToStart[0], out BlockToStart[1]);													
 			// The end point is pushed one radius ahead in the direction of travel so blocks
@@ -570,7 +570,7 @@ namespace Arkanoid
 				for (int j = BlockToStart[1]; j <= BlockToEnd[1]; j++)
 				{	//range in gameblocks could be out of range in level, so check
 					//also check if block isnt a hole
-					if (i >= 0 && i < 16 && j >= 0 && j < 16
+					if (i >= 0 && i < Level.Level_SIZE_X && j >= 0 && j < Level.Level_SIZE_Y
 						&& level[i, j].CurrentHealth != 0)
 					{
 						AffectedBlocks.Add(new int[2]{i,j});
