@@ -221,7 +221,7 @@ namespace Arkanoid
 				mWayToMove = mWayToMove * (double) (1 - moveFraction);									// move to a fitting new position
 				mWayToMove.y = -Math.Abs(mWayToMove.y);						//reflect = change wayToMove
 				// Maps x in 0..600 onto a pan of -1000..1000; x = 300 gives 0.
-				Globals.Sounds.Play(Sounds.Event.Bounce_Wall, (int)(mPosition.x*2000/600-1000));
+				Globals.Sounds.Play(Sounds.Event.Bounce_Wall, (int)(mPosition.x*2000/Globals.GameFieldSize[0]-1000));
 				return Side.Top;
 			}
 
@@ -299,7 +299,7 @@ namespace Arkanoid
 						// The new unit direction is scaled to the part of the step that is left.
 						mWayToMove = mDirection * (mWayToMove.Length * (1 - moveFraction));						// move to a fitting new position
 						
-						Globals.Sounds.Play(Sounds.Event.Bounce_Shuttle, (int)(mPosition.x*2000/600-1000));
+						Globals.Sounds.Play(Sounds.Event.Bounce_Shuttle, (int)(mPosition.x*2000/Globals.GameFieldSize[0]-1000));
 
 						return true;
 					}
@@ -504,11 +504,11 @@ namespace Arkanoid
 				// only the bounce sound.
 				if (level[BlockToHit[0], BlockToHit[1]].CurrentHealth != 0)//block has been hit
 				{	
-					Globals.Sounds.Play(Globals.BlockTypes[level[BlockToHit[0], BlockToHit[1]].BlockType].BounceSound, (int)(mPosition.x*2000/600-1000));
+					Globals.Sounds.Play(Globals.BlockTypes[level[BlockToHit[0], BlockToHit[1]].BlockType].BounceSound, (int)(mPosition.x*2000/Globals.GameFieldSize[0]-1000));
 				}
 				else	//block is destroyed now
 				{
-					Globals.Sounds.Play(Globals.BlockTypes[level[BlockToHit[0], BlockToHit[1]].BlockType].DestroySound, (int)(mPosition.x*2000/600-1000));
+					Globals.Sounds.Play(Globals.BlockTypes[level[BlockToHit[0], BlockToHit[1]].BlockType].DestroySound, (int)(mPosition.x*2000/Globals.GameFieldSize[0]-1000));
 
 					points += Globals.BlockTypes[level[BlockToHit[0],BlockToHit[1]].BlockType].Points;
 
