@@ -188,7 +188,7 @@ namespace Arkanoid
 				float moveFraction = ((Globals.GameFieldSize[0] - (mPosition.x + radius)) / mWayToMove.x);			// how deep the ball already is, relative to the position movement
 				mPosition.x = Globals.GameFieldSize[0] - radius;
 				mPosition.y = mPosition.y + (moveFraction * mWayToMove.y);
-				mWayToMove = mWayToMove * (double)(1 - moveFraction);									// move to a fitting new position
+				mWayToMove = mWayToMove * (1 - moveFraction);									// move to a fitting new position
 				mWayToMove.x = -Math.Abs(mWayToMove.x);						//reflect = change wayToMove
 
 				// The second argument pans the sound: 1000 for the right wall, -1000 for the left.
@@ -204,7 +204,7 @@ namespace Arkanoid
 				float moveFraction = ( 0 - (mPosition.x - radius) ) / mWayToMove.x;			// how deep the ball already is, relative to the position movement
 				mPosition.x = radius;
 				mPosition.y = mPosition.y + ( moveFraction * mWayToMove.y);
-				mWayToMove = mWayToMove * (double) (1 - moveFraction);									// move to a fitting new position
+				mWayToMove = mWayToMove * (1 - moveFraction);									// move to a fitting new position
 				mWayToMove.x = Math.Abs(mWayToMove.x);						//reflect = change wayToMove
 
 				Globals.Sounds.Play(Sounds.Event.Bounce_Wall, -1000);
@@ -218,7 +218,7 @@ namespace Arkanoid
 				float moveFraction = ( Globals.GameFieldSize[1] - (mPosition.y + radius) ) / mWayToMove.y;			// how deep the ball already is, relative to the position movement
 				mPosition.y = Globals.GameFieldSize[1] - radius;
 				mPosition.x = mPosition.x + ( moveFraction * mWayToMove.x);
-				mWayToMove = mWayToMove * (double) (1 - moveFraction);									// move to a fitting new position
+				mWayToMove = mWayToMove * (1 - moveFraction);									// move to a fitting new position
 				mWayToMove.y = -Math.Abs(mWayToMove.y);						//reflect = change wayToMove
 				// Maps x in 0..600 onto a pan of -1000..1000; x = 300 gives 0.
 				Globals.Sounds.Play(Sounds.Event.Bounce_Wall, (int)(mPosition.x*2000/Globals.GameFieldSize[0]-1000));
@@ -234,7 +234,7 @@ namespace Arkanoid
 				float moveFraction = ( 0 - ( mPosition.y - radius)) / mWayToMove.y;			// how deep the ball already is, relative to the position movement
 				mPosition.y = radius;
 				mPosition.x = mPosition.x + (moveFraction * mWayToMove.x);
-				mWayToMove = mWayToMove * (double) (1 - moveFraction);									// move to a fitting new position
+				mWayToMove = mWayToMove * (1 - moveFraction);									// move to a fitting new position
 				mWayToMove.y = Math.Abs(mWayToMove.y);						//reflect = change wayToMove
 				// No bounce sound for the bottom side
 				return Side.Bottom;
@@ -527,9 +527,9 @@ namespace Arkanoid
 					// Lets see if we can add some particles,. :)
 					ExplosionEmitter em = new ExplosionEmitter();
 					Vector3 center = new Vector3(
-						(float) (level.BlockIndexToPosition(BlockToHit,Side.Left)+Block.Size_X/2),
-						(float) (level.BlockIndexToPosition(BlockToHit,Side.Top) -Block.Size_Y/2),
-						(float) (3*Block.Size_Z)
+						level.BlockIndexToPosition(BlockToHit,Side.Left)+Block.Size_X/2,
+						level.BlockIndexToPosition(BlockToHit,Side.Top) -Block.Size_Y/2,
+						3*Block.Size_Z
 						);
 
 					em.spawn( center, 0.5f, 1.5f, 5f, 30, ParticleSystemManager.Instance.GetOpenGLIndexForParticleTexture("explosionParticle") );
@@ -671,7 +671,7 @@ namespace Arkanoid
 				// Fraction at which the distance drops to the radius, e.g. old 20, new 0, radius 8
 				// gives 12/20 = 0.6.
 				WhereOnMoveVector = (distanceOld - radius) / (distanceOld - distanceNew);
-				CollisionCenter = OldCenter*(double)(1-WhereOnMoveVector) + NewCenter*(double)WhereOnMoveVector;
+				CollisionCenter = OldCenter*(1-WhereOnMoveVector) + NewCenter*WhereOnMoveVector;
 				return true;
 			}
 
