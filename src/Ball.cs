@@ -399,13 +399,11 @@ namespace Arkanoid
 				}
 /////--------------------------- test Corners ------------------
 				Vector2 OldCenter = new Vector2(mPosition.x, mPosition.y);
-				// Despite its name this is the movement vector, not an end point;
-				// MovingCircleHitsPoint expects that.
-				Vector2 NewCenter = new Vector2(mWayToMove.x, mWayToMove.y);
+				Vector2 Movement = new Vector2(mWayToMove.x, mWayToMove.y);
 				double CollisionWhere;
 
 					//BottomLeft
-				if ( MovingCircleHitsPoint(radius, OldCenter, NewCenter, 
+				if ( MovingCircleHitsPoint(radius, OldCenter, Movement, 
 					new Vector2(CurrentBlockL,CurrentBlockB), out CollisionWhere )
 					&& CollisionWhere < WayToCollisionRelative 
 					&& level.BlockCornerIsFree(Corner.BottomLeft, currentIndex))
@@ -416,7 +414,7 @@ namespace Arkanoid
 					BlockToHit = currentIndex;
 				}
 					//TopLeft
-				if ( MovingCircleHitsPoint(radius, OldCenter, NewCenter, 
+				if ( MovingCircleHitsPoint(radius, OldCenter, Movement, 
 					new Vector2(CurrentBlockL,CurrentBlockT), out CollisionWhere )
 					&& CollisionWhere < WayToCollisionRelative 
 					&& level.BlockCornerIsFree(Corner.TopLeft, currentIndex))
@@ -427,7 +425,7 @@ namespace Arkanoid
 					BlockToHit = currentIndex;
 				}
 					//TopRight
-				if ( MovingCircleHitsPoint(radius, OldCenter, NewCenter, 
+				if ( MovingCircleHitsPoint(radius, OldCenter, Movement, 
 					new Vector2(CurrentBlockR,CurrentBlockT), out CollisionWhere )
 					&& CollisionWhere < WayToCollisionRelative 
 					&& level.BlockCornerIsFree(Corner.TopRight, currentIndex))
@@ -438,7 +436,7 @@ namespace Arkanoid
 					BlockToHit = currentIndex;
 				}
 					//BottomRight
-				if ( MovingCircleHitsPoint(radius, OldCenter, NewCenter, 
+				if ( MovingCircleHitsPoint(radius, OldCenter, Movement, 
 					new Vector2(CurrentBlockR,CurrentBlockB), out CollisionWhere )
 					&& CollisionWhere < WayToCollisionRelative 
 					&& level.BlockCornerIsFree(Corner.BottomRight, currentIndex))
@@ -586,7 +584,7 @@ namespace Arkanoid
 		/// </summary>
 		/// <param name="MovingCircleRadius">Radius of the moving circle</param>
 		/// <param name="OldCenter">Starting point of the circle</param>
-		/// <param name="NewCenter">Movement vector. Endpoint = OldCener+NewCenter</param>
+		/// <param name="Movement">Movement vector. Endpoint = OldCener+Movement</param>
 		/// <param name="PointP">The point to check for collision</param>
 		/// <param name="WhereOnMoveVector">How far into the circle move the point is</param>
 		/// <returns>True, if there is a collision</returns>
@@ -603,17 +601,17 @@ namespace Arkanoid
 		/// q = |S-P|^2 - K^2 / uv
 		/// uv = |E-S|^2
 		/// </code>
-		private bool MovingCircleHitsPoint(float MovingCircleRadius, Vector2 OldCenter, Vector2 NewCenter, Vector2 PointP, out double WhereOnMoveVector)
+		private bool MovingCircleHitsPoint(float MovingCircleRadius, Vector2 OldCenter, Vector2 Movement, Vector2 PointP, out double WhereOnMoveVector)
 		{
 			WhereOnMoveVector = Double.MaxValue;
 			
 		//Make Circle Ball vectors point towards the Blocks
-			NewCenter.x = -NewCenter.x;
-			NewCenter.y = -NewCenter.y;
+			Movement.x = -Movement.x;
+			Movement.y = -Movement.y;
 
-			double uv = NewCenter.x*NewCenter.x + NewCenter.y*NewCenter.y;
-			double p = 2*((NewCenter.x * (PointP.x - OldCenter.x) 
-				+ NewCenter.y * (PointP.y - OldCenter.y)))/uv;		
+			double uv = Movement.x*Movement.x + Movement.y*Movement.y;
+			double p = 2*((Movement.x * (PointP.x - OldCenter.x) 
+				+ Movement.y * (PointP.y - OldCenter.y)))/uv;		
 			double q = ( (PointP.x - OldCenter.x)*(PointP.x - OldCenter.x) 
 				+ (PointP.y - OldCenter.y)*(PointP.y - OldCenter.y) 
 				- MovingCircleRadius*MovingCircleRadius )/uv;
