@@ -309,7 +309,7 @@ namespace Arkanoid
                     // already exist are reused, not built again.
                     if (this[index_x, index_y].BlockType != 0 && this[index_x, index_y].CurrentHealth != 0 && this[index_x, index_y].DisplayList == -1)
                     {
-                        BlockType temptype = (BlockType)Globals.BlockTypes[this[index_x, index_y].BlockType];
+                        BlockType temptype = Globals.BlockTypes[this[index_x, index_y].BlockType];
 
                         this[index_x, index_y].DisplayList = Tao.OpenGl.Gl.glGenLists(1);
                         Tao.OpenGl.Gl.glNewList(this[index_x, index_y].DisplayList, Tao.OpenGl.Gl.GL_COMPILE);
