@@ -471,9 +471,9 @@ namespace Arkanoid
 					toDelete.Add(currpp);
 				}
 			}
-			foreach( PowerupBase boomelsh in toDelete)
+			foreach( PowerupBase currpp in toDelete)
 			{
-				this.mActivePowerups.Remove(boomelsh);
+				this.mActivePowerups.Remove(currpp);
 			}
 		}
 
