@@ -315,7 +315,7 @@ namespace Arkanoid
                         Tao.OpenGl.Gl.glNewList(this[index_x, index_y].DisplayList, Tao.OpenGl.Gl.GL_COMPILE);
                             // Each cell is 36 wide, 18 high and 18 deep and starts at z 45. Block
                             // (2,3) starts at x 12+2*36=84 and y GameFieldSize[1]-100-54.
-                            OpenGLHelper.DrawCuboid(new int[] { x_offset+index_x * 36, Globals.GameFieldSize[1] - y_offset - index_y * 18, 45 }, new int[] { 36, 18, 18 }, new int[] { Globals.Textures.GetOpenGLIndex(temptype.Texture) }, System.Drawing.Color.Transparent);
+                            OpenGLHelper.DrawCuboid(new int[] { x_offset+index_x * Block.Size_X, Globals.GameFieldSize[1] - y_offset - index_y * Block.Size_Y, 45 }, new int[] { Block.Size_X, Block.Size_Y, Block.Size_Z }, new int[] { Globals.Textures.GetOpenGLIndex(temptype.Texture) }, System.Drawing.Color.Transparent);
                         Tao.OpenGl.Gl.glEndList();
                     }
                 }
@@ -356,10 +356,10 @@ namespace Arkanoid
             // This is the inverse of the layout in InitForRendering: x 84 to just under 120 gives
             // column 2. The result can fall outside 0..15, so callers must check the range before
             // using the getter.
-            lx = (int)Math.Floor((x - x_offset) / 36.0f);
+            lx = (int)Math.Floor((x - x_offset) / Block.Size_X);
             // Ceiling makes row i cover y from its bottom edge, GameFieldSize[1]-100-18*i, up to
             // just under bottom+18, which matches Side.Top and Side.Bottom below.
-            ly = (int)Math.Ceiling((Globals.GameFieldSize[1] - y_offset - y) / 18.0f);
+            ly = (int)Math.Ceiling((Globals.GameFieldSize[1] - y_offset - y) / Block.Size_Y);
         }
 
         /// <summary>
@@ -384,10 +384,10 @@ namespace Arkanoid
         {
             switch (side)
             {
-                case Side.Top: return Globals.GameFieldSize[1] - y_offset - index[1] * 18 + 18;
-                case Side.Bottom: return Globals.GameFieldSize[1] - y_offset - index[1] * 18;
-                case Side.Left: return x_offset + index[0] * 36;
-                case Side.Right: return x_offset + index[0] * 36 + 36;
+                case Side.Top: return Globals.GameFieldSize[1] - y_offset - index[1] * Block.Size_Y + Block.Size_Y;
+                case Side.Bottom: return Globals.GameFieldSize[1] - y_offset - index[1] * Block.Size_Y;
+                case Side.Left: return x_offset + index[0] * Block.Size_X;
+                case Side.Right: return x_offset + index[0] * Block.Size_X + Block.Size_X;
                 default: return -1;
             }
         }
