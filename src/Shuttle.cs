@@ -103,12 +103,12 @@ namespace Arkanoid
 		{
 			// Maps the mouse x over the panel width to the range the shuttle's left edge can
 			// reach; e.g. field 600, shuttle 100, panel 800, mouse 400 gives 250.
-			int tmp = ( Globals.GameFieldSize[0] - mShuttleSize[0] ) * x / Globals.OGLPanelWidth; 
+			int newPos = ( Globals.GameFieldSize[0] - mShuttleSize[0] ) * x / Globals.OGLPanelWidth; 
 			// Clamps the right edge; a negative x is not clamped at the left.
-			if ( tmp + mShuttleSize[0] >= Globals.GameFieldSize[0]  )
+			if ( newPos + mShuttleSize[0] >= Globals.GameFieldSize[0]  )
 				desiredPos = Globals.GameFieldSize[0] - mShuttleSize[0];
 			else
-				desiredPos = tmp;
+				desiredPos = newPos;
 		}
 
 		/// <summary>
