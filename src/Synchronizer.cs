@@ -217,12 +217,12 @@ namespace Arkanoid
 		
 		/// <summary>
 		/// Runs on the worker thread started by CheckDifferences, so the grid update is marshalled
-		/// back with Invoke. Both lists must arrive before ReactOnServerAndLevelsReceived runs,
+		/// back with Invoke. Both lists must arrive before ReactOnCampaignsAndLevelsReceived runs,
 		/// because it reads both arrays.
 		/// </summary>
-		private void GetServerAndLevelsOnServer()
+		private void GetCampaignsAndLevelsOnServer()
 		{
-			MethodInvoker CallingMethod = new MethodInvoker(this.ReactOnServerAndLevelsReceived);
+			MethodInvoker CallingMethod = new MethodInvoker(this.ReactOnCampaignsAndLevelsReceived);
 			System.Windows.Forms.Cursor oldCursor;
 			oldCursor = Globals.MainWindowInstance.Cursor;
 
@@ -282,7 +282,7 @@ namespace Arkanoid
 				levelsOnHD.Add(Path.GetFileNameWithoutExtension(c.filename),c.LevelVersion);
 			}
 	
-			Thread t = new Thread(new ThreadStart(this.GetServerAndLevelsOnServer));
+			Thread t = new Thread(new ThreadStart(this.GetCampaignsAndLevelsOnServer));
 			t.Start();
 		}
 
@@ -291,7 +291,7 @@ namespace Arkanoid
 		/// Must run on the UI thread because it sets the grid's DataSource. Every server entry gets
 		/// a row; entries missing locally or with a different version are also queued for download.
 		/// </summary>
-		private void ReactOnServerAndLevelsReceived()
+		private void ReactOnCampaignsAndLevelsReceived()
 		{
 			foreach( CampaignWS.CampaignEntry entry in campaignsOnServer)
 			{
