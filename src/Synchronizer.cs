@@ -357,22 +357,22 @@ namespace Arkanoid
 		private void SetBestSizeForColumns()
 		{
 			int width;
-			int vrc;
+			int scrollBarWidth;
 
 			if (dgDifferences.DataSource!=null)
 			{
-				vrc=0;
+				scrollBarWidth=0;
 				// Rows beyond the visible count mean a vertical scrollbar takes up part of the
 				// width.
 				if (dgDifferences.VisibleRowCount<((ArrayList)dgDifferences.DataSource).Count)
 				{
 					// vscrollbar needs space when visible
-					vrc=18;
+					scrollBarWidth=18;
 				}
 				
 				// Splits the remaining width across the four columns, for example (624-18-4)/4 =
 				// 150.
-				width = (dgDifferences.ClientSize.Width-vrc-4)/4;
+				width = (dgDifferences.ClientSize.Width-scrollBarWidth-4)/4;
 				if (width>0)
 				{
 					// set new size
