@@ -59,7 +59,7 @@ namespace Arkanoid
 		public void render()
 		{
 			Gl.glPushMatrix();
-				Gl.glPushAttrib(-1);
+				Gl.glPushAttrib(Gl.GL_ALL_ATTRIB_BITS);
 					Gl.glTranslatef(mPosition.x, mPosition.y, mPosition.z);
 
 					Gl.glDisable(Gl.GL_TEXTURE_2D);
