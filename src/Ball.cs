@@ -59,7 +59,7 @@ namespace Arkanoid
 		public void render()
 		{
 			Gl.glPushMatrix();
-				Gl.glPushAttrib(-1);
+				Gl.glPushAttrib(Gl.GL_ALL_ATTRIB_BITS);
 					Gl.glTranslatef(mPosition.x, mPosition.y, mPosition.z);
 
 					Gl.glDisable(Gl.GL_TEXTURE_2D);
@@ -188,7 +188,7 @@ namespace Arkanoid
 				float moveFraction = ((Globals.GameFieldSize[0] - (mPosition.x + radius)) / mWayToMove.x);			// how deep the ball already is, relative to the position movement
 				mPosition.x = Globals.GameFieldSize[0] - radius;
 				mPosition.y = mPosition.y + (moveFraction * mWayToMove.y);
-				mWayToMove = mWayToMove * (double)(1 - moveFraction);									// move to a fitting new position
+				mWayToMove = mWayToMove * (1 - moveFraction);									// move to a fitting new position
 				mWayToMove.x = -Math.Abs(mWayToMove.x);						//reflect = change wayToMove
 
 				// The second argument pans the sound: 1000 for the right wall, -1000 for the left.
@@ -204,7 +204,7 @@ namespace Arkanoid
 				float moveFraction = ( 0 - (mPosition.x - radius) ) / mWayToMove.x;			// how deep the ball already is, relative to the position movement
 				mPosition.x = radius;
 				mPosition.y = mPosition.y + ( moveFraction * mWayToMove.y);
-				mWayToMove = mWayToMove * (double) (1 - moveFraction);									// move to a fitting new position
+				mWayToMove = mWayToMove * (1 - moveFraction);									// move to a fitting new position
 				mWayToMove.x = Math.Abs(mWayToMove.x);						//reflect = change wayToMove
 
 				Globals.Sounds.Play(Sounds.Event.Bounce_Wall, -1000);
@@ -218,10 +218,10 @@ namespace Arkanoid
 				float moveFraction = ( Globals.GameFieldSize[1] - (mPosition.y + radius) ) / mWayToMove.y;			// how deep the ball already is, relative to the position movement
 				mPosition.y = Globals.GameFieldSize[1] - radius;
 				mPosition.x = mPosition.x + ( moveFraction * mWayToMove.x);
-				mWayToMove = mWayToMove * (double) (1 - moveFraction);									// move to a fitting new position
+				mWayToMove = mWayToMove * (1 - moveFraction);									// move to a fitting new position
 				mWayToMove.y = -Math.Abs(mWayToMove.y);						//reflect = change wayToMove
 				// Maps x in 0..600 onto a pan of -1000..1000; x = 300 gives 0.
-				Globals.Sounds.Play(Sounds.Event.Bounce_Wall, (int)(mPosition.x*2000/600-1000));
+				Globals.Sounds.Play(Sounds.Event.Bounce_Wall, (int)(mPosition.x*2000/Globals.GameFieldSize[0]-1000));
 				return Side.Top;
 			}
 
@@ -234,7 +234,7 @@ namespace Arkanoid
 				float moveFraction = ( 0 - ( mPosition.y - radius)) / mWayToMove.y;			// how deep the ball already is, relative to the position movement
 				mPosition.y = radius;
 				mPosition.x = mPosition.x + (moveFraction * mWayToMove.x);
-				mWayToMove = mWayToMove * (double) (1 - moveFraction);									// move to a fitting new position
+				mWayToMove = mWayToMove * (1 - moveFraction);									// move to a fitting new position
 				mWayToMove.y = Math.Abs(mWayToMove.y);						//reflect = change wayToMove
 				// No bounce sound for the bottom side
 				return Side.Bottom;
@@ -299,7 +299,7 @@ namespace Arkanoid
 						// The new unit direction is scaled to the part of the step that is left.
 						mWayToMove = mDirection * (mWayToMove.Length * (1 - moveFraction));						// move to a fitting new position
 						
-						Globals.Sounds.Play(Sounds.Event.Bounce_Shuttle, (int)(mPosition.x*2000/600-1000));
+						Globals.Sounds.Play(Sounds.Event.Bounce_Shuttle, (int)(mPosition.x*2000/Globals.GameFieldSize[0]-1000));
 
 						return true;
 					}
@@ -399,13 +399,11 @@ namespace Arkanoid
 				}
 /////--------------------------- test Corners ------------------
 				Vector2 OldCenter = new Vector2(mPosition.x, mPosition.y);
-				// Despite its name this is the movement vector, not an end point;
-				// MovingCircleHitsPoint expects that.
-				Vector2 NewCenter = new Vector2(mWayToMove.x, mWayToMove.y);
+				Vector2 Movement = new Vector2(mWayToMove.x, mWayToMove.y);
 				double CollisionWhere;
 
 					//BottomLeft
-				if ( MovingCircleHitsPoint(radius, OldCenter, NewCenter, 
+				if ( MovingCircleHitsPoint(radius, OldCenter, Movement, 
 					new Vector2(CurrentBlockL,CurrentBlockB), out CollisionWhere )
 					&& CollisionWhere < WayToCollisionRelative 
 					&& level.BlockCornerIsFree(Corner.BottomLeft, currentIndex))
@@ -416,7 +414,7 @@ namespace Arkanoid
 					BlockToHit = currentIndex;
 				}
 					//TopLeft
-				if ( MovingCircleHitsPoint(radius, OldCenter, NewCenter, 
+				if ( MovingCircleHitsPoint(radius, OldCenter, Movement, 
 					new Vector2(CurrentBlockL,CurrentBlockT), out CollisionWhere )
 					&& CollisionWhere < WayToCollisionRelative 
 					&& level.BlockCornerIsFree(Corner.TopLeft, currentIndex))
@@ -427,7 +425,7 @@ namespace Arkanoid
 					BlockToHit = currentIndex;
 				}
 					//TopRight
-				if ( MovingCircleHitsPoint(radius, OldCenter, NewCenter, 
+				if ( MovingCircleHitsPoint(radius, OldCenter, Movement, 
 					new Vector2(CurrentBlockR,CurrentBlockT), out CollisionWhere )
 					&& CollisionWhere < WayToCollisionRelative 
 					&& level.BlockCornerIsFree(Corner.TopRight, currentIndex))
@@ -438,7 +436,7 @@ namespace Arkanoid
 					BlockToHit = currentIndex;
 				}
 					//BottomRight
-				if ( MovingCircleHitsPoint(radius, OldCenter, NewCenter, 
+				if ( MovingCircleHitsPoint(radius, OldCenter, Movement, 
 					new Vector2(CurrentBlockR,CurrentBlockB), out CollisionWhere )
 					&& CollisionWhere < WayToCollisionRelative 
 					&& level.BlockCornerIsFree(Corner.BottomRight, currentIndex))
@@ -504,11 +502,11 @@ namespace Arkanoid
 				// only the bounce sound.
 				if (level[BlockToHit[0], BlockToHit[1]].CurrentHealth != 0)//block has been hit
 				{	
-					Globals.Sounds.Play(Globals.BlockTypes[level[BlockToHit[0], BlockToHit[1]].BlockType].BounceSound, (int)(mPosition.x*2000/600-1000));
+					Globals.Sounds.Play(Globals.BlockTypes[level[BlockToHit[0], BlockToHit[1]].BlockType].BounceSound, (int)(mPosition.x*2000/Globals.GameFieldSize[0]-1000));
 				}
 				else	//block is destroyed now
 				{
-					Globals.Sounds.Play(Globals.BlockTypes[level[BlockToHit[0], BlockToHit[1]].BlockType].DestroySound, (int)(mPosition.x*2000/600-1000));
+					Globals.Sounds.Play(Globals.BlockTypes[level[BlockToHit[0], BlockToHit[1]].BlockType].DestroySound, (int)(mPosition.x*2000/Globals.GameFieldSize[0]-1000));
 
 					points += Globals.BlockTypes[level[BlockToHit[0],BlockToHit[1]].BlockType].Points;
 
@@ -527,9 +525,9 @@ namespace Arkanoid
 					// Lets see if we can add some particles,. :)
 					ExplosionEmitter em = new ExplosionEmitter();
 					Vector3 center = new Vector3(
-						(float) (level.BlockIndexToPosition(BlockToHit,Side.Left)+Block.Size_X/2),
-						(float) (level.BlockIndexToPosition(BlockToHit,Side.Top) -Block.Size_Y/2),
-						(float) (3*Block.Size_Z)
+						level.BlockIndexToPosition(BlockToHit,Side.Left)+Block.Size_X/2,
+						level.BlockIndexToPosition(BlockToHit,Side.Top) -Block.Size_Y/2,
+						3*Block.Size_Z
 						);
 
 					em.spawn( center, 0.5f, 1.5f, 5f, 30, ParticleSystemManager.Instance.GetOpenGLIndexForParticleTexture("explosionParticle") );
@@ -552,7 +550,7 @@ namespace Arkanoid
 
 			int[] BlockToStart = new int[2];
 			// 16 by 16 is the block grid size; the loop below rejects indices outside 0..15.
-			int[] BlockToEnd = {16, 16};
+			int[] BlockToEnd = {Level.Level_SIZE_X, Level.Level_SIZE_Y};
 			//get all blocks the Ball could go through on its way (between start and end)
 			level.PointToBlockIndex(mPosition.x, mPosition.y, out BlockToStart[0], out BlockToStart[1]);													
 			// The end point is pushed one radius ahead in the direction of travel so blocks
@@ -570,7 +568,7 @@ namespace Arkanoid
 				for (int j = BlockToStart[1]; j <= BlockToEnd[1]; j++)
 				{	//range in gameblocks could be out of range in level, so check
 					//also check if block isnt a hole
-					if (i >= 0 && i < 16 && j >= 0 && j < 16
+					if (i >= 0 && i < Level.Level_SIZE_X && j >= 0 && j < Level.Level_SIZE_Y
 						&& level[i, j].CurrentHealth != 0)
 					{
 						AffectedBlocks.Add(new int[2]{i,j});
@@ -586,7 +584,7 @@ namespace Arkanoid
 		/// </summary>
 		/// <param name="MovingCircleRadius">Radius of the moving circle</param>
 		/// <param name="OldCenter">Starting point of the circle</param>
-		/// <param name="NewCenter">Movement vector. Endpoint = OldCener+NewCenter</param>
+		/// <param name="Movement">Movement vector. Endpoint = OldCener+Movement</param>
 		/// <param name="PointP">The point to check for collision</param>
 		/// <param name="WhereOnMoveVector">How far into the circle move the point is</param>
 		/// <returns>True, if there is a collision</returns>
@@ -603,17 +601,17 @@ namespace Arkanoid
 		/// q = |S-P|^2 - K^2 / uv
 		/// uv = |E-S|^2
 		/// </code>
-		private bool MovingCircleHitsPoint(float MovingCircleRadius, Vector2 OldCenter, Vector2 NewCenter, Vector2 PointP, out double WhereOnMoveVector)
+		private bool MovingCircleHitsPoint(float MovingCircleRadius, Vector2 OldCenter, Vector2 Movement, Vector2 PointP, out double WhereOnMoveVector)
 		{
 			WhereOnMoveVector = Double.MaxValue;
 			
 		//Make Circle Ball vectors point towards the Blocks
-			NewCenter.x = -NewCenter.x;
-			NewCenter.y = -NewCenter.y;
+			Movement.x = -Movement.x;
+			Movement.y = -Movement.y;
 
-			double uv = NewCenter.x*NewCenter.x + NewCenter.y*NewCenter.y;
-			double p = 2*((NewCenter.x * (PointP.x - OldCenter.x) 
-				+ NewCenter.y * (PointP.y - OldCenter.y)))/uv;		
+			double uv = Movement.x*Movement.x + Movement.y*Movement.y;
+			double p = 2*((Movement.x * (PointP.x - OldCenter.x) 
+				+ Movement.y * (PointP.y - OldCenter.y)))/uv;		
 			double q = ( (PointP.x - OldCenter.x)*(PointP.x - OldCenter.x) 
 				+ (PointP.y - OldCenter.y)*(PointP.y - OldCenter.y) 
 				- MovingCircleRadius*MovingCircleRadius )/uv;
@@ -671,7 +669,7 @@ namespace Arkanoid
 				// Fraction at which the distance drops to the radius, e.g. old 20, new 0, radius 8
 				// gives 12/20 = 0.6.
 				WhereOnMoveVector = (distanceOld - radius) / (distanceOld - distanceNew);
-				CollisionCenter = OldCenter*(double)(1-WhereOnMoveVector) + NewCenter*(double)WhereOnMoveVector;
+				CollisionCenter = OldCenter*(1-WhereOnMoveVector) + NewCenter*WhereOnMoveVector;
 				return true;
 			}
 

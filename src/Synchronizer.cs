@@ -217,12 +217,12 @@ namespace Arkanoid
 		
 		/// <summary>
 		/// Runs on the worker thread started by CheckDifferences, so the grid update is marshalled
-		/// back with Invoke. Both lists must arrive before ReactOnServerAndLevelsReceived runs,
+		/// back with Invoke. Both lists must arrive before ReactOnCampaignsAndLevelsReceived runs,
 		/// because it reads both arrays.
 		/// </summary>
-		private void GetServerAndLevelsOnServer()
+		private void GetCampaignsAndLevelsOnServer()
 		{
-			MethodInvoker CallingMethod = new MethodInvoker(this.ReactOnServerAndLevelsReceived);
+			MethodInvoker CallingMethod = new MethodInvoker(this.ReactOnCampaignsAndLevelsReceived);
 			System.Windows.Forms.Cursor oldCursor;
 			oldCursor = Globals.MainWindowInstance.Cursor;
 
@@ -282,7 +282,7 @@ namespace Arkanoid
 				levelsOnHD.Add(Path.GetFileNameWithoutExtension(c.filename),c.LevelVersion);
 			}
 	
-			Thread t = new Thread(new ThreadStart(this.GetServerAndLevelsOnServer));
+			Thread t = new Thread(new ThreadStart(this.GetCampaignsAndLevelsOnServer));
 			t.Start();
 		}
 
@@ -291,7 +291,7 @@ namespace Arkanoid
 		/// Must run on the UI thread because it sets the grid's DataSource. Every server entry gets
 		/// a row; entries missing locally or with a different version are also queued for download.
 		/// </summary>
-		private void ReactOnServerAndLevelsReceived()
+		private void ReactOnCampaignsAndLevelsReceived()
 		{
 			foreach( CampaignWS.CampaignEntry entry in campaignsOnServer)
 			{
@@ -357,22 +357,22 @@ namespace Arkanoid
 		private void SetBestSizeForColumns()
 		{
 			int width;
-			int vrc;
+			int scrollBarWidth;
 
 			if (dgDifferences.DataSource!=null)
 			{
-				vrc=0;
+				scrollBarWidth=0;
 				// Rows beyond the visible count mean a vertical scrollbar takes up part of the
 				// width.
 				if (dgDifferences.VisibleRowCount<((ArrayList)dgDifferences.DataSource).Count)
 				{
 					// vscrollbar needs space when visible
-					vrc=18;
+					scrollBarWidth=18;
 				}
 				
 				// Splits the remaining width across the four columns, for example (624-18-4)/4 =
 				// 150.
-				width = (dgDifferences.ClientSize.Width-vrc-4)/4;
+				width = (dgDifferences.ClientSize.Width-scrollBarWidth-4)/4;
 				if (width>0)
 				{
 					// set new size
