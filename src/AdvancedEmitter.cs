@@ -321,8 +321,8 @@ namespace Arkanoid
             mNumRestInitParticles = mPSInitInfo.numParticles;
             mDead = false;
 
-            foreach (AdvancedParticle mParticle in mParticles)
-                mParticle.Init();
+            foreach (AdvancedParticle particle in mParticles)
+                particle.Init();
         }
 
         public override void Update(double deltaTime)
@@ -352,34 +352,34 @@ namespace Arkanoid
             }
 
             // Update the particles
-            foreach (AdvancedParticle mParticle in mParticles)
+            foreach (AdvancedParticle particle in mParticles)
             {
-                if (mParticle.CurrentEnergy >= MIN_PARTICLE_ENERGY)
+                if (particle.CurrentEnergy >= MIN_PARTICLE_ENERGY)
                 {
                     tempDead = false;
                     // Adds a drag that opposes the current force and grows with forceMagnitude and
                     // 1/mass.
-                    mParticle.addForce(mParticle.ForceDir * (-mPSInitInfo.forceMagnitude * mParticle.InvMass * (float)deltaTime));
+                    particle.addForce(particle.ForceDir * (-mPSInitInfo.forceMagnitude * particle.InvMass * (float)deltaTime));
 
-                    float newEnergy = mParticle.CurrentEnergy;
+                    float newEnergy = particle.CurrentEnergy;
                     // Opacity peaks near mid energy and is zero at both energy 0 and energy 1; at
                     // 0.5 it is about 1.75*0.707*0.293 ≈ 0.36.
-                    mParticle.CurrentOpacity = (float) (1.75 * Math.Sin(newEnergy * C_PI_OVER_2) * (1 - Math.Cos((1.0f - newEnergy) * C_PI_OVER_2)));
+                    particle.CurrentOpacity = (float) (1.75 * Math.Sin(newEnergy * C_PI_OVER_2) * (1 - Math.Cos((1.0f - newEnergy) * C_PI_OVER_2)));
 
                     // Energy decays geometrically and is clamped at zero, so a large
                     // energyLossRate*dt cannot make it negative.
-                    mParticle.CurrentEnergy = Math.Max(0.0f, newEnergy * (float) (1 - mPSProperties.energyLossRate * deltaTime));
-                    generateParticleColor(mParticle);
+                    particle.CurrentEnergy = Math.Max(0.0f, newEnergy * (float) (1 - mPSProperties.energyLossRate * deltaTime));
+                    generateParticleColor(particle);
 
-                    float oldWidth = mParticle.Width;
+                    float oldWidth = particle.Width;
                     // Width and height grow by diffusionRate per second as a fraction; a rate of
                     // 0.5 at dt 0.1 grows them by 5%.
-                    mParticle.Width = oldWidth * (float)(1.0f + mPSProperties.diffusionRate * deltaTime);
+                    particle.Width = oldWidth * (float)(1.0f + mPSProperties.diffusionRate * deltaTime);
 
-                    float oldHeight = mParticle.Height;
-                    mParticle.Height = oldHeight * (float)(1.0f + mPSProperties.diffusionRate * deltaTime);                    
+                    float oldHeight = particle.Height;
+                    particle.Height = oldHeight * (float)(1.0f + mPSProperties.diffusionRate * deltaTime);                    
 
-                    mParticle.Update((float)deltaTime);
+                    particle.Update((float)deltaTime);
 
                 }
                 else if (mNumRestInitParticles > 0 || mPSInitInfo.maxLifeTime < 0)
@@ -387,7 +387,7 @@ namespace Arkanoid
                     tempDead = false;
                     if (sFreq > 0)
                     {
-                        this.reactivateParticle(mParticle);
+                        this.reactivateParticle(particle);
                         --sFreq;
                         if (mNumRestInitParticles > 0)
                             --mNumRestInitParticles;
