@@ -361,14 +361,14 @@ namespace Arkanoid
                     // 1/mass.
                     particle.addForce(particle.ForceDir * (-mPSInitInfo.forceMagnitude * particle.InvMass * (float)deltaTime));
 
-                    float newEnergy = particle.CurrentEnergy;
+                    float oldEnergy = particle.CurrentEnergy;
                     // Opacity peaks near mid energy and is zero at both energy 0 and energy 1; at
                     // 0.5 it is about 1.75*0.707*0.293 ≈ 0.36.
-                    particle.CurrentOpacity = (float) (1.75 * Math.Sin(newEnergy * C_PI_OVER_2) * (1 - Math.Cos((1.0f - newEnergy) * C_PI_OVER_2)));
+                    particle.CurrentOpacity = (float) (1.75 * Math.Sin(oldEnergy * C_PI_OVER_2) * (1 - Math.Cos((1.0f - oldEnergy) * C_PI_OVER_2)));
 
                     // Energy decays geometrically and is clamped at zero, so a large
                     // energyLossRate*dt cannot make it negative.
-                    particle.CurrentEnergy = Math.Max(0.0f, newEnergy * (float) (1 - mPSProperties.energyLossRate * deltaTime));
+                    particle.CurrentEnergy = Math.Max(0.0f, oldEnergy * (float) (1 - mPSProperties.energyLossRate * deltaTime));
                     generateParticleColor(particle);
 
                     float oldWidth = particle.Width;
