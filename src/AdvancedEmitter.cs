@@ -129,8 +129,7 @@ namespace Arkanoid
             mNumRestInitParticles = mPSInitInfo.numParticles;
 
             for( uint i = 0; i < mPSInitInfo.numParticles; ++i ){
-                AdvancedParticle tmp = new AdvancedParticle();
-                mParticles.Add(tmp);
+                mParticles.Add(new AdvancedParticle());
             }
         }
 
@@ -165,8 +164,7 @@ namespace Arkanoid
 
             // Linear blend: energy 1 gives startColor, 0 gives endColor. With energy 0.25 the
             // color is 0.25*start + 0.75*end.
-            Vector3 tmp = ((mPSProperties.startColor) * energy) + ((mPSProperties.endColor) * (1.0f - energy));
-            particle.Color = tmp;
+            particle.Color = ((mPSProperties.startColor) * energy) + ((mPSProperties.endColor) * (1.0f - energy));
         }
 
         private void generateParticlePosAndDir(AdvancedParticle particle)
