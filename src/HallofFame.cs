@@ -265,16 +265,16 @@ namespace Arkanoid
 				// VertScrollBar is not public, so it is read by reflection; 18 px is reserved
 				// while it shows.
 				if (((VScrollBar)dgHallOfFame.GetType().InvokeMember("VertScrollBar", System.Reflection.BindingFlags.GetProperty | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, dgHallOfFame, new object[] {})).Visible) vertScrollBarWidth = 18;
-				int minWIDTH1 = 35;
-				int minWIDTH2 = 45;
+				int rankWidth = 35;
+				int scoreWidth = 45;
 				// With width 250 and no scroll bar: 250-35-45-0-4 = 166.
-				int widthForColumn3 = dgHallOfFame.ClientSize.Width - minWIDTH1 - minWIDTH2 - vertScrollBarWidth - 4;
+				int nameWidth = dgHallOfFame.ClientSize.Width - rankWidth - scoreWidth - vertScrollBarWidth - 4;
 				// On a non-positive width the previous widths are kept.
-				if (widthForColumn3>0)
+				if (nameWidth>0)
 				{
-					RankStyle.Width = minWIDTH1;
-					ScoreStyle.Width = minWIDTH2;
-					NameStyle.Width = widthForColumn3;
+					RankStyle.Width = rankWidth;
+					ScoreStyle.Width = scoreWidth;
+					NameStyle.Width = nameWidth;
 				}
 			}
 		}
