@@ -251,7 +251,7 @@ namespace Arkanoid
 			// Shown, not Load: Mono raises Load while the form's handle is still being created, before
 			// Invoke knows the UI thread, so the worker's first Invoke ran on the worker and made the
 			// label's window there, where its paint messages were never handled.
-			this.Shown += new System.EventHandler(this.Highscores_Load);
+			this.Shown += new System.EventHandler(this.Highscores_Shown);
 			this.panelCampaign.ResumeLayout(false);
 			this.panelHighscores.ResumeLayout(false);
 			((System.ComponentModel.ISupportInitialize)(this.dgHighscores)).EndInit();
@@ -260,7 +260,7 @@ namespace Arkanoid
 		}
 		#endregion
 
-		private void Highscores_Load(object sender, System.EventArgs e)
+		private void Highscores_Shown(object sender, System.EventArgs e)
 		{
 			Campaign campaign;
 			campaignVersions = new Hashtable();
