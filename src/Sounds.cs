@@ -30,14 +30,14 @@ namespace Arkanoid
 
 		public string[] GetAllSoundNames()
 		{
-			ArrayList t = new ArrayList(buffers.Keys.Count + 1);
-			t.Add("None");
+			ArrayList names = new ArrayList(buffers.Keys.Count + 1);
+			names.Add("None");
 
 			foreach(string s in buffers.Keys)
-				t.Add(s);
+				names.Add(s);
 
-			t.Sort();
-			return (string[])t.ToArray(typeof(string));
+			names.Sort();
+			return (string[])names.ToArray(typeof(string));
 		}
 
 		public void Play(Sounds.Event eventName) { Play(eventName, 0); }
@@ -123,16 +123,16 @@ namespace Arkanoid
 						throw(new Sounds.SoundException(""));
 
 					//Lade die WAV-File in den Buffer
-					int a=0,b=0,c=0,loop=0;
+					int format=0,size=0,frequency=0,loop=0;
 					byte[] data = null;
-					Alut.alutLoadWAVFile(f, ref a, ref data, ref b, ref c, ref loop);
+					Alut.alutLoadWAVFile(f, ref format, ref data, ref size, ref frequency, ref loop);
 					if(data == null)
 						throw(new Sounds.SoundException(Path.GetFileNameWithoutExtension(f).ToLower()+" could not be loaded!"));
 					else
-						Al.alBufferData(buffer, a, data, b, c);
+						Al.alBufferData(buffer, format, data, size, frequency);
 
 					//Lösche temporäre Daten der WAV-File
-					Alut.alutUnloadWAV(a, ref data, b, c);
+					Alut.alutUnloadWAV(format, ref data, size, frequency);
 
 					//Speichere jeden Buffer mit dem Dateinamen ohne Extension in einer Map
 					buffers.Add(Path.GetFileNameWithoutExtension(f).ToLower(), buffer);
