@@ -39,8 +39,8 @@ namespace Arkanoid
 				return false;
 			if(CollideWithShuttle(shuttle))
 			{
-				// The time-to-live passed here comes from bf, which is not set in this class.
-				manager.ActivatePowerup(mType, bf, ball);
+				// The time-to-live passed here comes from mDuration, which is not set in this class.
+				manager.ActivatePowerup(mType, mDuration, ball);
 				// Maps x from 0..600 to a pan of -1000..1000, e.g. x=300 gives 0 and x=600 gives
 				// 1000.
 				Globals.Sounds.Play(Sounds.Event.Collect_Powerup, (int)((mPosition.x * 2000 / 600) - 1000));

@@ -12,7 +12,7 @@ namespace Arkanoid
         /// <summary>
         /// Passed to ActivatePowerup as the effect duration in seconds.
         /// </summary>
-        protected double bf = 10;               // powerup time in seconds
+        protected double mDuration = 10;        // powerup time in seconds
         protected int[] mSize = { 10, 10, 10 };
         protected float mDropSpeed = 70.0f;     // fall speed
 
@@ -129,7 +129,7 @@ namespace Arkanoid
 
             if( CollideWithShuttle( shuttle ) )
             {
-                manager.ActivatePowerup( mType, bf, ball );
+                manager.ActivatePowerup( mType, mDuration, ball );
                 // Maps x from 0–600 onto -1000–1000 for sound panning; x = 300 gives 0 (centre).
                 Globals.Sounds.Play( Sounds.Event.Collect_Powerup, (int)( mPosition.x * 2000f / 600f - 1000f ) );
 
