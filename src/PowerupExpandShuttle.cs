@@ -44,9 +44,9 @@ namespace Arkanoid
 				// Maps x from 0..600 to a pan of -1000..1000, e.g. x=300 gives 0 and x=600 gives
 				// 1000.
 				Globals.Sounds.Play(Sounds.Event.Collect_Powerup, (int)((mPosition.x * 2000 / 600) - 1000));
-				ExpandingRingEmitter o=new ExpandingRingEmitter();
-				o.spawn(new Vector3(mPosition.x,shuttle.mShuttleSize[1],mPosition.z),1.4f,3f,300,ParticleSystemManager.Instance.GetOpenGLIndexForParticleTexture("ringParticle"));
-				ParticleSystemManager.Instance.AddOneTimeParticleSystem(o);
+				ExpandingRingEmitter emitter=new ExpandingRingEmitter();
+				emitter.spawn(new Vector3(mPosition.x,shuttle.mShuttleSize[1],mPosition.z),1.4f,3f,300,ParticleSystemManager.Instance.GetOpenGLIndexForParticleTexture("ringParticle"));
+				ParticleSystemManager.Instance.AddOneTimeParticleSystem(emitter);
 				return false;
 			}
 			return true;

@@ -40,11 +40,11 @@ namespace Arkanoid
 				// Pan of -1000..1000 across a 600-unit wide field, the same formula as the other
 				// power-ups.
 				Globals.Sounds.Play(Sounds.Event.Collect_Powerup, (int)((mPosition.x * 2000 / 600) - 1000));
-				ExpandingRingEmitter o=new ExpandingRingEmitter();
+				ExpandingRingEmitter emitter=new ExpandingRingEmitter();
 				// Uses the star texture so the ring looks different from the shuttle and money
 				// rings.
-				o.spawn(new Vector3(mPosition.x,shuttle.mShuttleSize[1],mPosition.z),1.4f,3f,300,ParticleSystemManager.Instance.GetOpenGLIndexForParticleTexture("star3"));
-				ParticleSystemManager.Instance.AddOneTimeParticleSystem(o);
+				emitter.spawn(new Vector3(mPosition.x,shuttle.mShuttleSize[1],mPosition.z),1.4f,3f,300,ParticleSystemManager.Instance.GetOpenGLIndexForParticleTexture("star3"));
+				ParticleSystemManager.Instance.AddOneTimeParticleSystem(emitter);
 				return false;
 			}
 			return true;
