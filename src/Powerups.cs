@@ -67,9 +67,9 @@ namespace Arkanoid
 		/// Only types 1 and 3 leave state that has to be reset; types 2 and 4 act once on
 		/// collection.
 		/// </summary>
-		public void StopPowerup(int i, Ball ball)
+		public void StopPowerup(int type, Ball ball)
 		{
-			switch(i)
+			switch(type)
 			{
 				case 1:
 				ball.IsDestroyerBall = false;
