@@ -47,8 +47,8 @@ namespace Arkanoid
 		/// <summary>
 		/// Starts full, so wind can be used at once.
 		/// </summary>
-		private float mCurrentWindPower = mWindMaxTime;
-		private const float mWindMaxTime = 100.0f; //Die maximal Kraft eines Windstoss
+		private float mCurrentWindPower = mWindMaxPower;
+		private const float mWindMaxPower = 100.0f; //Die maximal Kraft eines Windstoss
 		private const float mWindRestoreRate = 1; //pro Sekunde
 		private const float mWindTakedownRate = 25; //pro Sekunde
 
@@ -112,7 +112,7 @@ namespace Arkanoid
 		public void StopAll(Ball ball)
 		{
 			Array.Clear(PowerupAliveTimes, 0, Powerups.PowerupCount);
-			mCurrentWindPower = mWindMaxTime;
+			mCurrentWindPower = mWindMaxPower;
 			Update(0, ball);
 		}
 
@@ -120,7 +120,7 @@ namespace Arkanoid
 		{
 			// Refills at 1 per second up to 100, so an empty gauge needs 100 seconds to fill
 			// again.
-			mCurrentWindPower = (float)Math.Min(mCurrentWindPower + (elapsedSeconds * mWindRestoreRate), mWindMaxTime);
+			mCurrentWindPower = (float)Math.Min(mCurrentWindPower + (elapsedSeconds * mWindRestoreRate), mWindMaxPower);
 
 			// With no gravity the power only refills and windAllowed is left unchanged.
 			if(Ball.gravity.x == 0 && Ball.gravity.y == 0 && Ball.gravity.z == 0)
@@ -143,7 +143,7 @@ namespace Arkanoid
 
 			Gl.glMaterialfv(Gl.GL_FRONT_AND_BACK, Gl.GL_AMBIENT_AND_DIFFUSE, new float[] {0.5f,0.5f,0.5f, 1}); 
 			Gl.glMaterialfv(Gl.GL_FRONT_AND_BACK, Gl.GL_SPECULAR, new float[] {1f, 1f, 1f, 1}); 
-			Gl.glMaterialfv(Gl.GL_FRONT_AND_BACK, Gl.GL_SHININESS, new float[] {mWindMaxTime}); 
+			Gl.glMaterialfv(Gl.GL_FRONT_AND_BACK, Gl.GL_SHININESS, new float[] {mWindMaxPower}); 
 			Gl.glMaterialfv(Gl.GL_FRONT_AND_BACK, Gl.GL_EMISSION, new float[] {1,0,0,0});
 			OpenGLHelper.Font3D.DrawString(630, 276, 101, Color.Red, "Wind", 20);
 
