@@ -143,7 +143,7 @@ namespace Arkanoid
 
 			Gl.glMaterialfv(Gl.GL_FRONT_AND_BACK, Gl.GL_AMBIENT_AND_DIFFUSE, new float[] {0.5f,0.5f,0.5f, 1}); 
 			Gl.glMaterialfv(Gl.GL_FRONT_AND_BACK, Gl.GL_SPECULAR, new float[] {1f, 1f, 1f, 1}); 
-			Gl.glMaterialfv(Gl.GL_FRONT_AND_BACK, Gl.GL_SHININESS, new float[] {mWindMaxPower}); 
+			Gl.glMaterialfv(Gl.GL_FRONT_AND_BACK, Gl.GL_SHININESS, new float[] {100}); 
 			Gl.glMaterialfv(Gl.GL_FRONT_AND_BACK, Gl.GL_EMISSION, new float[] {1,0,0,0});
 			OpenGLHelper.Font3D.DrawString(630, 276, 101, Color.Red, "Wind", 20);
 
