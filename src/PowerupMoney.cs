@@ -13,7 +13,7 @@ namespace Arkanoid
 	{
 		private const float yRotPerSec = 360;
 		/// <summary>
-		/// Value of the money bonus; ActivatePowerup adds its own 10 points.
+		/// Value of the money bonus, added by ActivatePowerup.
 		/// </summary>
 		public const int moneybonus = 10;
 

@@ -91,9 +91,7 @@ namespace Arkanoid
 					ball.IsDestroyerBall = true;
 				break;
 				case 2:
-					// Awards 10 points directly, which matches PowerupMoney.moneybonus but does
-					// not read it.
-					Globals.GameInstance.AddPoints(10);
+					Globals.GameInstance.AddPoints(PowerupMoney.moneybonus);
 				break;
 				case 3:
 					Globals.GameInstance.SetShuttleSize(Shuttle.Size.large);
