@@ -10,7 +10,7 @@ namespace Arkanoid
         /// wide and 600 high.
         /// </summary>
         private int[] lowerleft = new int[] { Globals.GameFieldSize[0], 0, Globals.GameFieldSize[2] };
-        private int[] size = new int[] { 200, 600, 0 };
+        private int[] size = new int[] { Globals.InfoFieldWidth, Globals.InfoFieldHight, 0 };
 
         /// <summary>
         /// The text rows are measured down from the top of the game field and spaced 26 to 30 units
