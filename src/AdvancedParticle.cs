@@ -130,13 +130,11 @@ namespace Arkanoid
             Vector3 temp = new Vector3();
             Vector3 temp2 = new Vector3();
             
-            float[] matrix;
-            float[] v = { 0.0f, 0.0f, 0.0f, 0.0f, 
-                           0.0f, 0.0f, 0.0f, 0.0f, 
-                           0.0f, 0.0f, 0.0f, 0.0f, 
-                           0.0f, 0.0f, 0.0f, 0.0f };
+            float[] matrix = { 0.0f, 0.0f, 0.0f, 0.0f, 
+                                0.0f, 0.0f, 0.0f, 0.0f, 
+                                0.0f, 0.0f, 0.0f, 0.0f, 
+                                0.0f, 0.0f, 0.0f, 0.0f };
 
-            matrix = v;
             // Column 0 and column 1 of the modelview matrix are the camera right and up axes in
             // world space, which makes the quad always face the viewer.
             Tao.OpenGl.Gl.glGetFloatv(Tao.OpenGl.Gl.GL_MODELVIEW_MATRIX, matrix);

@@ -58,9 +58,7 @@ namespace Arkanoid
 			Vector3 Right = new Vector3();
 			Vector3 Up = new Vector3();
 
-			float[] modelview;
-			float[] m = new float[16];
-			modelview = m;
+			float[] modelview = new float[16];
 			
 			Gl.glGetFloatv(Gl.GL_MODELVIEW_MATRIX, modelview);
 
