@@ -127,8 +127,8 @@ namespace Arkanoid
             Vector3 D = new Vector3();
             Vector3 E = new Vector3();
             Vector3 F = new Vector3();
-            Vector3 temp = new Vector3();
-            Vector3 temp2 = new Vector3();
+            Vector3 right = new Vector3();
+            Vector3 up = new Vector3();
             
             float[] matrix = { 0.0f, 0.0f, 0.0f, 0.0f, 
                                 0.0f, 0.0f, 0.0f, 0.0f, 
@@ -139,24 +139,24 @@ namespace Arkanoid
             // world space, which makes the quad always face the viewer.
             Tao.OpenGl.Gl.glGetFloatv(Tao.OpenGl.Gl.GL_MODELVIEW_MATRIX, matrix);
 
-            temp.x = matrix[0];
-            temp.y = matrix[4];
-            temp.z = matrix[8];
+            right.x = matrix[0];
+            right.y = matrix[4];
+            right.z = matrix[8];
 
-            temp *= mWidth;
+            right *= mWidth;
 
-            temp2.x = matrix[1];            
-            temp2.y = matrix[5];
-            temp2.z = matrix[9];
+            up.x = matrix[1];            
+            up.y = matrix[5];
+            up.z = matrix[9];
             
-            temp2 *= mHeight;
+            up *= mHeight;
 
             // The quad corners are the centre plus or minus the scaled right and up axes, so the
             // quad is 2*Width wide and 2*Height high.
-            C = Position - (temp + temp2);
-            D = Position + (temp - temp2);
-            E = Position + (temp + temp2);
-            F = Position - (temp - temp2);
+            C = Position - (right + up);
+            D = Position + (right - up);
+            E = Position + (right + up);
+            F = Position - (right - up);
 
             Gl.glColor4f(mColor.x, mColor.y, mColor.z, mCurrentOpacity);
             // Strip order E, F, D, C gives two triangles that cover the quad, with texture corners
