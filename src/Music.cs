@@ -17,7 +17,7 @@ namespace Arkanoid
 
 		public Music()
 		{
-			musicnames.AddRange((string[])Directory.GetFiles(Globals.MusicBasePath, "*.mp3"));
+			musicnames.AddRange(Directory.GetFiles(Globals.MusicBasePath, "*.mp3"));
             streamer.MusicFinished += new MP3Streaming.MusicFinishedHandler(OnMusicEnding);
 		}
 
