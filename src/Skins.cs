@@ -36,9 +36,9 @@ namespace Arkanoid
 
 				if(skinnames.Contains(name))
 				{
-					Skin t = new Skin(Globals.SkinBasePath+name);
-					skins.Add(name, t);
-					return t;
+					Skin skin = new Skin(Globals.SkinBasePath+name);
+					skins.Add(name, skin);
+					return skin;
 				}
 
 				// Unknown names return null and are not cached.
