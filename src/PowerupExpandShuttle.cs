@@ -43,7 +43,7 @@ namespace Arkanoid
 				manager.ActivatePowerup(mType, mDuration, ball);
 				// Maps x from 0..600 to a pan of -1000..1000, e.g. x=300 gives 0 and x=600 gives
 				// 1000.
-				Globals.Sounds.Play(Sounds.Event.Collect_Powerup, (int)((mPosition.x * 2000 / 600) - 1000));
+				Globals.Sounds.Play(Sounds.Event.Collect_Powerup, (int)((mPosition.x * 2000 / Globals.GameFieldSize[0]) - 1000));
 				ExpandingRingEmitter emitter=new ExpandingRingEmitter();
 				emitter.spawn(new Vector3(mPosition.x,shuttle.mShuttleSize[1],mPosition.z),1.4f,3f,300,ParticleSystemManager.Instance.GetOpenGLIndexForParticleTexture("ringParticle"));
 				ParticleSystemManager.Instance.AddOneTimeParticleSystem(emitter);

@@ -39,7 +39,7 @@ namespace Arkanoid
 				manager.ActivatePowerup(mType, mTimeToLive, ball);
 				// Pan of -1000..1000 across a 600-unit wide field, the same formula as the other
 				// power-ups.
-				Globals.Sounds.Play(Sounds.Event.Collect_Powerup, (int)((mPosition.x * 2000 / 600) - 1000));
+				Globals.Sounds.Play(Sounds.Event.Collect_Powerup, (int)((mPosition.x * 2000 / Globals.GameFieldSize[0]) - 1000));
 				ExpandingRingEmitter emitter=new ExpandingRingEmitter();
 				// Uses the star texture so the ring looks different from the shuttle and money
 				// rings.

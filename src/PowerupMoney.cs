@@ -42,7 +42,7 @@ namespace Arkanoid
 			{
 				manager.ActivatePowerup(mType, mTimeToLive, ball);
 				// Pans the sound from -1000 at x=0 to 1000 at x=600.
-				Globals.Sounds.Play(Sounds.Event.Collect_Powerup, (int)((mPosition.x * 2000 / 600) - 1000));
+				Globals.Sounds.Play(Sounds.Event.Collect_Powerup, (int)((mPosition.x * 2000 / Globals.GameFieldSize[0]) - 1000));
 				ExpandingRingEmitter emitter=new ExpandingRingEmitter();
 				// The ring is half the size and particle count of the other power-ups' rings.
 				emitter.spawn(new Vector3(mPosition.x,shuttle.mShuttleSize[1],mPosition.z),.7f,3f,150,ParticleSystemManager.Instance.GetOpenGLIndexForParticleTexture("ringParticle"));

@@ -131,7 +131,7 @@ namespace Arkanoid
             {
                 manager.ActivatePowerup( mType, mDuration, ball );
                 // Maps x from 0–600 onto -1000–1000 for sound panning; x = 300 gives 0 (centre).
-                Globals.Sounds.Play( Sounds.Event.Collect_Powerup, (int)( mPosition.x * 2000f / 600f - 1000f ) );
+                Globals.Sounds.Play( Sounds.Event.Collect_Powerup, (int)( mPosition.x * 2000f / Globals.GameFieldSize[0] - 1000f ) );
 
 				ExpandingRingEmitter emitter = new ExpandingRingEmitter();
 				// Ring at the shuttle's top: 1.4 s life, size 3, 300 particles (100 per plane).
